@@ -1,0 +1,52 @@
+using ElleLia.Core.Architecture.Data;
+using ElleLia.VF.Items.Inventory.Equipment.Data;
+using ElleLia.VF.Tutorial.Notes.Logic;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.Localization;
+using UnityEngine.Serialization;
+
+namespace ElleLia.VF.Construction.Logic
+{
+    [CreateAssetMenu(menuName = "Configs/Tutorial/Rotate Construction Tutorial Note", fileName = "Rotate_Construction_Tutorial_Note")]
+    public class RotateConstructionTutorialNoteSO : TutorialNoteSO
+    {
+        /// <summary>
+        /// The name says large resource, but this holds the construction manager.
+        /// </summary>
+        private ConstructionPlayerManager _largeResourcePlayerManager;
+
+        /// <summary>
+        /// The hint closes as soon as the player rotates or finishes placing.
+        /// </summary>
+        public override void Activate(IObjectContainer p_playerContainer)
+        {
+            base.Activate(p_playerContainer);
+            _largeResourcePlayerManager = p_playerContainer.GetElement<ConstructionPlayerManager>(true);
+
+            _largeResourcePlayerManager.OnRotateConstruction += CloseNote;
+            _largeResourcePlayerManager.OnFinishPlacing += CloseNote;
+        }
+
+        public override void Deactivate(IObjectContainer p_playerContainer)
+        {
+            base.Deactivate(p_playerContainer);
+            _largeResourcePlayerManager.OnRotateConstruction -= CloseNote;
+            _largeResourcePlayerManager.OnFinishPlacing -= CloseNote;
+        }
+
+        private void CloseNote()
+        {
+            this.Destroy();
+        }
+
+        public override string GetDisplayText()
+        {
+            // Binding indices 1 and 2 are the two composite parts of the rotate action; the format
+            // needs two placeholders.
+            return string.Format(base.Format, 
+                _inputSceneManager.GameplayInputLayout.ConstructionRotate.Action.GetBindingDisplayString(1, InputBinding.DisplayStringOptions.DontIncludeInteractions),
+                _inputSceneManager.GameplayInputLayout.ConstructionRotate.Action.GetBindingDisplayString(2, InputBinding.DisplayStringOptions.DontIncludeInteractions));
+        }
+    }
+}

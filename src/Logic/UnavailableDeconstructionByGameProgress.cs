@@ -1,0 +1,15 @@
+using ElleLia.Services;
+using ElleLia.VF.Terrain.DefaultData;
+using ElleLia.VF.Terrain.DefaultLogic;
+
+
+namespace ElleLia.VF.Construction.Logic
+{
+    /// <summary>
+    /// Deconstruction is blocked by how far the game has progressed.
+    /// </summary>
+    public class UnavailableDeconstructionByGameProgress : IDeconstructAvailabilityResult
+    {
+        public bool CanDeconstruct => false;
+    }
+}
