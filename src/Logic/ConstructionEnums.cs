@@ -10,7 +10,8 @@ namespace ElleLia.VF.Construction.Logic
         None,
         Visualizer,
         Site,
-        Built
+        Built,
+        Disabled
     }
 
     [Flags]

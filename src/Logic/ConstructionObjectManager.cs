@@ -672,6 +672,17 @@ namespace ElleLia.VF.Construction.Logic
         }
 
         /// <summary>
+        /// A functional object's savable loads from the register saved under its element's guid.
+        /// </summary>
+        private void SubscribeFunctionalObjectLoad(FunctionalObject p_object, ILoadRegisterController p_register, Dictionary<Guid, Guid> p_map)
+        {
+            if (p_object.Savable != null && p_map.TryGetValue(new Guid(p_object.Element.Guid), out Guid register))
+            {
+                p_register.SubscribeRuntimeRegisterLoadCallback(register, p_object.Savable.LoadSceneObjectHandler);
+            }
+        }
+
+        /// <summary>
         /// Last minute refreshes and stuff before we start actually running!
         /// </summary>
         private void FinalizeLoading()

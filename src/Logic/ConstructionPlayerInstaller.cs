@@ -1,4 +1,3 @@
-using ElleLia.Services;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.VF.Construction.Data;
 using UnityEngine;

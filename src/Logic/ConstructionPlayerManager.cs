@@ -524,13 +524,12 @@ namespace ElleLia.VF.Construction.Logic
         }
         
         /// <summary>
-        /// Both the previous and current modes are set to the new mode, so PrevMode equals
-        /// CurrentMode after any actual change.
+        /// PrevMode keeps the mode held before an actual change.
         /// </summary>
         private void ChangeConstructMode(PlayerConstructionMode p_mode)
         {
             if(_currentMode == p_mode) { return; }
-            _prevMode = p_mode;
+            _prevMode = _currentMode;
             _currentMode = p_mode;
 
             OnModeChange?.Invoke();

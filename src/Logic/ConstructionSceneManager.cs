@@ -16,7 +16,7 @@ namespace ElleLia.VF.Construction.Logic
     /// Tracks placed constructions grouped by type, relays their build and upgrade events, and
     /// holds locked blueprint sets.
     /// </summary>
-    internal class ConstructionSceneManager : LogicManager<ISceneContainer>, IConstructionSceneManager
+    internal class ConstructionSceneManager : LogicManager<ISceneContainer>, IConstructionSceneManager, IInitializeElement
     {
         public event Action<IConstruction> OnConstructionAdded;
         public event Action<IConstruction> OnConstructionRemoved;
@@ -171,7 +171,7 @@ namespace ElleLia.VF.Construction.Logic
 
         public IConstruction GetNearest(ConstructionTypeSO p_type, Vector3 p_pos, bool p_includeHeight, out float p_distance)
         {
-            // Stays at float.MaxValue on return; the distance is not written back.
+            // Stays at float.MaxValue when there is no construction to return.
             p_distance = float.MaxValue;
             
             if (ConstructionsLookup.TryGetValue(p_type, out List<IConstruction> constructions))
@@ -183,7 +183,10 @@ namespace ElleLia.VF.Construction.Logic
             
                 // Without height, distance is measured on the 2D projection from ToVector2,
                 // ignoring elevation differences.
-                return constructions.OrderBy(x => p_includeHeight ? Vector3.Distance(x.Transform.position, p_pos) : Vector2.Distance(x.Transform.position.ToVector2(), p_pos.ToVector2())).ToArray()[0];
+                Func<IConstruction, float> distance = x => p_includeHeight ? Vector3.Distance(x.Transform.position, p_pos) : Vector2.Distance(x.Transform.position.ToVector2(), p_pos.ToVector2());
+                IConstruction nearest = constructions.OrderBy(distance).ToArray()[0];
+                p_distance = distance(nearest);
+                return nearest;
             }
 
             return null;

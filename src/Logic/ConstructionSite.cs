@@ -490,8 +490,8 @@ namespace ElleLia.VF.Construction.Logic {
         }
 
         public IDeconstructAvailabilityResult GetDeconstructAvailability() {
-            // A site that cannot be deconstructed still reports deconstruction as available.
-            if(_blueprint.CannotDeconstruct) return new AvailableDeconstruction();
+            // The blueprint flag wins over whatever the implementer reports.
+            if(_blueprint.CannotDeconstruct) return new UnavailableDeconstruction();
 
             var availabilityResult = _constructionImplementer.GetDeconstructAvailability();
             // A null result from the implementer is treated as available.
@@ -699,7 +699,7 @@ namespace ElleLia.VF.Construction.Logic {
 
         #region HIT DETECTION HANDLING...
 
-        public bool TryCreateInteraction(IInteractionObjectManager p_insitgator, RaycastHit p_hit, out Interaction p_interaction) {
+        public bool TryCreateInteraction(IInteractionObjectManager p_insitgator, RaycastHit p_hit, out Interaction.Logic.Interaction p_interaction) {
             // The item path is tried first. It refuses when the instigator is carrying a large
             // resource, and then the large-resource path is tried.
             if(_currentConstructionMode == PlayerConstructionMode.CONSTRUCT)
@@ -732,7 +732,7 @@ namespace ElleLia.VF.Construction.Logic {
             return Stages[stageTransfIndex].Elements[stageElementIndex];
         }
 
-        private bool TryCreateConstructInteractionForItemResource(IInteractionObjectManager p_insitgator, RaycastHit p_hit, out Interaction p_interaction) {
+        private bool TryCreateConstructInteractionForItemResource(IInteractionObjectManager p_insitgator, RaycastHit p_hit, out Interaction.Logic.Interaction p_interaction) {
             p_interaction = null;
 
             var instLrManager = p_insitgator.Container.GetElement<ILargeResourceObjectManager>();
@@ -764,7 +764,7 @@ namespace ElleLia.VF.Construction.Logic {
             return true;
         }
 
-        private bool TryCreateConstructInteractionForLargeResource(IInteractionObjectManager p_insitgator, RaycastHit p_hit, out Interaction p_interaction) {
+        private bool TryCreateConstructInteractionForLargeResource(IInteractionObjectManager p_insitgator, RaycastHit p_hit, out Interaction.Logic.Interaction p_interaction) {
             p_interaction = null;
 
             var instLrManager = p_insitgator.Container.GetElement<ILargeResourceObjectManager>();
@@ -1006,7 +1006,7 @@ namespace ElleLia.VF.Construction.Logic {
                && _constructionInteraction.InstigatorEq.Inventory.Remove(_constructionInteraction.Resource, _constructionInteraction.ResourceAmount))
                 _constructionInteraction.Element.AddResource(_constructionInteraction.Resource, _constructionInteraction.ResourceAmount);
 
-            if(_constructionInteraction.Tool.DurabilityType == DurabilityType.Unbreakable) _constructionInteraction.Tool.TakeDurability(1);
+            if(_constructionInteraction.Tool.DurabilityType != DurabilityType.Unbreakable) _constructionInteraction.Tool.TakeDurability(1);
 
             _audioManager.Post(_constructionInteraction.Tool.SurfaceHitEvent, _constructionInteraction.Interactable.Container.GameObject);
         }

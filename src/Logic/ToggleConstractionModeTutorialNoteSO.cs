@@ -4,7 +4,6 @@ using ElleLia.VF.Tutorial.Notes.Logic;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.Localization;
-using UnityEngine.Serialization;
 
 namespace ElleLia.VF.Construction.Logic
 {

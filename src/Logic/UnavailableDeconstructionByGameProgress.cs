@@ -1,6 +1,3 @@
-using ElleLia.Services;
-using ElleLia.VF.Terrain.DefaultData;
-using ElleLia.VF.Terrain.DefaultLogic;
 
 
 namespace ElleLia.VF.Construction.Logic

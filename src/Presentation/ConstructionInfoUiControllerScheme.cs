@@ -1,6 +1,5 @@
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.UI.Logic;
-using ElleLia.VF.UI.Data;
 using UnityEngine;
 
 namespace ElleLia.VF.Construction.Presentation

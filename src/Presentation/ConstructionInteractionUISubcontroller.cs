@@ -40,6 +40,8 @@ namespace ElleLia.VF.Construction.Presentation
         private TextMeshProUGUI _stageElementName;
         private LocalizeStringEvent _stageElementNameLocalizeEvent;
         private TextMeshProUGUI _actionText;
+        private LocalizeStringEvent _actionLocalizeText;
+        private IInteractionSceneManager _interactionSceneManager;
         private IConstructionSite _site;
         private ConstructionStage _stage;
         private ConstructionStageElement _element;
@@ -64,6 +66,9 @@ namespace ElleLia.VF.Construction.Presentation
             _constructionName = p_uiElement.GetReference<TextMeshProUGUI>("Construction Name");
             _stageElementName = p_uiElement.GetReference<TextMeshProUGUI>("Requirements");
             _stageElementNameLocalizeEvent = p_uiElement.GetReference<LocalizeStringEvent>("Requirements_Localized_String");
+            _interactionSceneManager = p_container.GetElement<IInteractionSceneManager>(true);
+            _actionText = p_uiElement.GetReference<TextMeshProUGUI>("action_text");
+            _actionLocalizeText = p_uiElement.GetReference<LocalizeStringEvent>("action_localize_text");
             _container = p_uiElement;
         }
 
@@ -163,6 +168,9 @@ namespace ElleLia.VF.Construction.Presentation
 
         private void SetActionsTexts()
         {
+            // The localized template takes the input binding as argument {0}.
+            string bindingString = _interactionSceneManager.GetInputBindingString(_interactionDefinition.Input);
+            _actionText.text = string.Format(_actionLocalizeText.StringReference.GetLocalizedString(), bindingString);
         }
 
         private void SetResources()

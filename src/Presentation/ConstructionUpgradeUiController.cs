@@ -1,4 +1,5 @@
 using ElleLia.VF.Construction.Data;
+using ElleLia.VF.Construction.Logic;
 using ElleLia.VF.LargeResources.Data;
 using UnityEngine;
 using UnityEngine.EventSystems;

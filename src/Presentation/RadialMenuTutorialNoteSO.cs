@@ -3,8 +3,6 @@ using UnityEngine;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.UI.Logic;
 using ElleLia.VF.Construction.Logic;
-using ElleLia.VF.Movement.Data;
-using ElleLia.VF.Notification.Data;
 using System;
 using UnityEngine.InputSystem;
 
@@ -13,6 +11,8 @@ namespace ElleLia.VF.Construction.Presentation
     [CreateAssetMenu(menuName = "Configs/Tutorial/Radial Menu Tutorial Note", fileName = "Radial_Menu_Tutorial_Note")]
     public partial class RadialMenuTutorialNoteSO : TutorialNoteSO
     {
+        private ConstructionUIController _constructionPanel;
+
         /// <summary>
         /// Watches the construction panel so the hint goes away the first time the player opens it.
         /// </summary>

@@ -1,9 +1,7 @@
 using ElleLia.Core.Architecture.Data;
-using ElleLia.VF.Achievement.Data;
 using ElleLia.Core.Quests.Logic;
 using ElleLia.Core.UI.Logic;
 using ElleLia.VF.Notification.Logic;
-using ElleLia.VF.Achievement.UI;
 using ElleLia.VF.Construction.Logic;
 using AK.Wwise;
 using UnityEngine;

@@ -11,7 +11,6 @@ using ElleLia.VF.Interaction.Logic;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Logic;
-using ElleLia.VF.UI.Data;
 
 namespace ElleLia.VF.Construction.Tools.Logic
 {
@@ -23,7 +22,9 @@ namespace ElleLia.VF.Construction.Tools.Logic
     /// </summary>
     public class ToolsPlayerManager :
         LogicManager<IObjectContainer>,
-        IToolsPlayerManager
+        IToolsPlayerManager,
+        IInitializeElement,
+        IDisposeElement
     {
         private readonly ToolsSceneConfigSO _config;
         /// <summary>

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ElleLia.VF.Items.Data
+{
+    [CreateAssetMenu(menuName = "Definitions/Items/Item Category")]
+    public class ItemCategorySO : ScriptableObject
+    {
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using ElleLia.Core.Architecture.Data;
+using ElleLia.Core.Architecture.Logic;
+using ElleLia.Core.Save.Data;
+using ElleLia.Core.Save.Logic;
+using ElleLia.VF.Save.Data;
+using UnityEngine;
+
+namespace ElleLia.VF.Save.Logic
+{
+    /// <summary>
+    /// Writes the subscribed registers and the savable objects to the save file and reads them back.
+    /// Runtime register loads that wait for OnCanProceed run on later frames.
+    /// </summary>
+    internal class SaveSceneManager : LogicManager<ISceneContainer>, ISaveSceneManager, IInitializeElement, ILateTickElement
+    {
+        internal readonly List<SaveObjectManager> Objects = new();
+
+        private readonly SaveConfigSO _config;
+        private readonly SaveElementsDatabaseSO _database;
+        private readonly List<(string Key, Action<ISaveRegisterController> Save, Action<ILoadRegisterController> Load)> _registers = new();
+        private readonly List<RegisterController> _pendingLoads = new();
+
+        public SaveSceneManager(ISceneContainer p_container, SaveConfigSO p_config) : base(p_container)
+        {
+            _config = p_config;
+            _database = p_container.Project.GetElement<ISaveProjectManager>(true).SaveElementsDatabase;
+        }
+
+        /// <summary>
+        /// Objects created from now on were instantiated at runtime.
+        /// </summary>
+        internal bool IsStarted { get; private set; }
+
+        public void InitializeElement() => IsStarted = true;
+
+        public void LateTickElement() => RegisterController.RunReadyLoads(_pendingLoads);
+
+        public void SubscribeRegister(SaveContainerElementRefSO p_ref, Action<ISaveRegisterController> p_save, Action<ILoadRegisterController> p_load) =>
+            SubscribeRegister(p_ref.ID, p_save, p_load);
+
+        public void SubscribeRegister(string p_key, Action<ISaveRegisterController> p_save, Action<ILoadRegisterController> p_load) =>
+            _registers.Add((p_key, p_save, p_load));
+
+        public void UnsubscribeRegister(SaveContainerElementRefSO p_ref, Action<ISaveRegisterController> p_save, Action<ILoadRegisterController> p_load) =>
+            UnsubscribeRegister(p_ref.ID, p_save, p_load);
+
+        public void UnsubscribeRegister(string p_key, Action<ISaveRegisterController> p_save, Action<ILoadRegisterController> p_load) =>
+            _registers.Remove((p_key, p_save, p_load));
+
+        public void Save()
+        {
+            var file = new SaveFile();
+            foreach (SaveObjectManager obj in Objects.Where(x => x.CanSave))
+            {
+                file.Registers.Add(obj.Key, Write(obj.SaveSceneObjectHandler));
+                if (obj.SpawnID != null)
+                {
+                    Transform transform = obj.Container.GameObject.transform;
+                    Vector3 p = transform.position;
+                    Quaternion r = transform.rotation;
+                    file.Spawned.Add(new SpawnData
+                    {
+                        ID = obj.SpawnID,
+                        Prefab = obj.Container.GameObject.name.Replace("(Clone)", string.Empty),
+                        Pose = new[] { p.x, p.y, p.z, r.x, r.y, r.z, r.w },
+                    });
+                }
+            }
+            foreach (var register in _registers)
+            {
+                file.Registers.Add(register.Key, Write(register.Save));
+            }
+            File.WriteAllText(_config.SavePath, JsonSerializer.Serialize(file, RegisterController.Options));
+        }
+
+        public void Load()
+        {
+            var file = JsonSerializer.Deserialize<SaveFile>(File.ReadAllText(_config.SavePath), RegisterController.Options);
+            foreach (SpawnData spawn in file.Spawned.Where(x => Objects.All(o => o.Key != x.ID)))
+            {
+                GameObject prefab = _config.SpawnablePrefabs.First(x => x.name == spawn.Prefab);
+                float[] p = spawn.Pose;
+                GameObject instance = Container.InstantiatePrefab(prefab, new Vector3(p[0], p[1], p[2]), new Quaternion(p[3], p[4], p[5], p[6]), null);
+                instance.GetComponent<ObjectInstaller>().ObjectContainer.GetElement<SaveObjectManager>(true).SpawnID = spawn.ID;
+            }
+
+            // Objects first, so registers that count object events (quests, achievements) end with their saved values.
+            foreach (SaveObjectManager obj in Objects.ToArray())
+            {
+                if (file.Registers.TryGetValue(obj.Key, out RegisterData data))
+                {
+                    obj.LoadSceneObjectHandler(Read(data));
+                }
+            }
+            foreach (var register in _registers.ToArray())
+            {
+                if (file.Registers.TryGetValue(register.Key, out RegisterData data))
+                {
+                    register.Load(Read(data));
+                }
+            }
+            RegisterController.RunReadyLoads(_pendingLoads);
+        }
+
+        private RegisterData Write(Action<ISaveRegisterController> p_save)
+        {
+            var data = new RegisterData();
+            p_save(Read(data));
+            return data;
+        }
+
+        private RegisterController Read(RegisterData p_data) => new RegisterController(p_data, _database, _pendingLoads);
+
+        private class SaveFile
+        {
+            public Dictionary<string, RegisterData> Registers { get; set; } = new();
+            public List<SpawnData> Spawned { get; set; } = new();
+        }
+
+        private class SpawnData
+        {
+            public string ID { get; set; }
+            public string Prefab { get; set; }
+            public float[] Pose { get; set; }
+        }
+    }
+}

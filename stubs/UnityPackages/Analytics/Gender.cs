@@ -1,0 +1,10 @@
+// Stand-in for Unity Analytics (UnityEngine.Analytics): only the Gender enum, which item prefab lookups take.
+namespace UnityEngine.Analytics
+{
+    public enum Gender
+    {
+        Male = 0,
+        Female = 1,
+        Unknown = 2
+    }
+}
