@@ -145,7 +145,7 @@ namespace Example
             RadialElementSprite[] greySprites = new[] { 2, 3 }.Select(x => new RadialElementSprite { Fraction = x, Background = new Sprite { name = $"Radial_Grey_{x}" } }).ToArray();
             ConstructionUIData data = new ConstructionUIData
             {
-                ConstructionRadialMenuGroup = root, ModuleGroups = new[] { new ModuleGroup { Module = ModuleType.Wall2x2, UiGroup = walls } },
+                ConstructionRadialMenuGroup = root, ModuleGroups = new[] { new ModuleGroup { Module = ModuleType.Wall3x2, UiGroup = walls } },
                 RadialIconAnimTime = 0.2f, RadialIconScaleX = 1.2f, RadialIconSelectionY = 10, BlockedbyTechText = Text("UI", "blocked_by_tech"),
                 RadialElementSprites = sprites, RadialGreyElementSprites = greySprites
             };

@@ -166,6 +166,7 @@ namespace Example
             World.SetActive(false);
             CreateWorld();
             World.SetActive(true);
+            PlayerContainer = Project.Player;
             Scene.Initialize();
         }
 
@@ -290,9 +291,9 @@ namespace Example
 
             StorageUpgrade = Serialized.Asset<UpgradeConfigSO>("Storage Upgrade", "_definitions", new UpgradeDefinitionSO[] { Serialized.Asset<StorageUpgradeDefinitionSO>("Storage") });
             StageElementBlueprintSO floor = Element("floor", 1, ElementPrefab("Floor", new Vector3(4, 0.2f, 4)), Needs((Wood, 4), (Stone, 2)));
-            WallPlain = Element("wall_plain", 2, ElementPrefab("Wall_Plain", new Vector3(4, 2, 0.2f)), Needs((Wood, 3)), ElementOptions.Module, "_moduleType", ModuleType.Wall2x2);
+            WallPlain = Element("wall_plain", 2, ElementPrefab("Wall_Plain", new Vector3(4, 2, 0.2f)), Needs((Wood, 3)), ElementOptions.Module, "_moduleType", ModuleType.Wall3x2);
             WallWindow = Element("wall_window", 3, ElementPrefab("Wall_Window", new Vector3(4, 2, 0.2f)), Needs((Wood, 2), (Stone, 1)), ElementOptions.Module,
-                "_moduleType", ModuleType.Wall2x2);
+                "_moduleType", ModuleType.Wall3x2);
             StageElementBlueprintSO logPile = Element("log_pile", 4, ElementPrefab("Log_Pile", new Vector3(1, 0.5f, 1)), Needs(),
                 0, "_neededLargeResources", new[] { new LargeResourceReference(LogType, 1) });
             StageElementBlueprintSO roof = Element("roof", 5, ElementPrefab("Roof", new Vector3(4, 0.2f, 4)), Needs((Wood, 2)));
