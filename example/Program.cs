@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using ElleLia.Core.Architecture.Data;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Logic;
 using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.Movement.Logic;
 using ElleLia.VF.Save.Logic;
+using ElleLia.VF.Tutorial.Notes.Logic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -113,7 +115,8 @@ namespace Example
         }
 
         /// <summary>
-        /// Every UI text that a player would see: active, not empty and not faded out.
+        /// Every UI text that a player would see: active, not empty and not faded out; partly filled images (progress) and
+        /// the tutorial notes shown.
         /// </summary>
         public static void PrintScreen()
         {
@@ -123,6 +126,17 @@ namespace Example
                 {
                     Console.WriteLine($"[Screen] {text.name}: {text.text}");
                 }
+            }
+            foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>())
+            {
+                if (image.fillAmount > 0 && image.fillAmount < 1 && image.GetComponentsInParent<CanvasGroup>().All(x => x.alpha > 0))
+                {
+                    Console.WriteLine($"[Screen] {image.name}: {image.fillAmount:P0}");
+                }
+            }
+            foreach (TutorialNoteSO note in SceneContainer.Active.GetElement<TutorialNotesSceneManager>(true).Notes)
+            {
+                Console.WriteLine($"[Screen] Note: {note.GetDisplayText()}");
             }
         }
 

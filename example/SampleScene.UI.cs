@@ -173,11 +173,12 @@ namespace Example
             GameObject cost = Rect(null, "Cost");
             ConstrictionUpgradeCostRef costRef = cost.Add<ConstrictionUpgradeCostRef>("_icon", Picture(cost, "Icon"), "_amount", Label(cost, "Amount"));
             Prefab(cost);
+            CanvasGroup costs = Rect(row, "Costs").AddComponent<CanvasGroup>();
             row.Add<ConstructionUpgradeUiController>("_activeImage", Rect(row, "Active").AddComponent<CanvasGroup>(),
                 "_inactiveImage", Rect(row, "Inactive").AddComponent<CanvasGroup>(), "_activeIconImage", Rect(row, "Active_Icon").AddComponent<CanvasGroup>(),
                 "_inactiveIconImage", Rect(row, "Inactive_Icon").AddComponent<CanvasGroup>(), "_mainCanvasGroup", row.AddComponent<CanvasGroup>(),
-                "_costsCanvasGroup", Rect(row, "Costs").AddComponent<CanvasGroup>(), "_upgradeButton", Rect(row, "Button").AddComponent<Button>(),
-                "_name", Label(row, "Name"), "_costGroup", Rect(row, "Cost_Group").AddComponent<HorizontalLayoutGroup>(), "_costPrefab", costRef,
+                "_costsCanvasGroup", costs, "_upgradeButton", Rect(row, "Button").AddComponent<Button>(),
+                "_name", Label(row, "Name"), "_costGroup", Rect(costs.gameObject, "Cost_Group").AddComponent<HorizontalLayoutGroup>(), "_costPrefab", costRef,
                 "_selectButtonSFX", new AK.Wwise.Event("Select"));
             Prefab(row);
             return Panel("Upgrade_Panel", 0f, Part(null, "Rows").Set("_runtimeElementPrefab", row));

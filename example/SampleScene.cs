@@ -153,7 +153,7 @@ namespace Example
                         "_subpanelSchemes", new PanelControllerSchemeSO[] { Serialized.Asset<ConstructionInfoUiControllerScheme>("Construction Info") }),
                     radialScheme,
                     Serialized.Asset<ConstructionUpgradePanelSchemeSO>("Upgrades", "_panelPrefab", Prefab(CreateUpgradePanel()),
-                        "_openAction", new InputAction("UpgradePanel", "<Keyboard>/u"))
+                        "_openAction", Input.GetAction("UpgradePanel"))
                 }),
                 Serialized.Asset<QuestSceneInstallerSO>("Quest", "_quest", CreateQuest()),
                 Serialized.Asset<AchievementsSceneInstallerSO>("Achievements", "_achievements", new AchievementSchemeSO[]
@@ -304,7 +304,7 @@ namespace Example
             _databases.Add(Serialized.Asset<ConstructionStageElementsDatabaseSO>("Stage Elements", "Elements",
                 new[] { floor, WallPlain, WallWindow, logPile, roof, lamp, storage }));
 
-            House = Blueprint("house", 1, buildings, false);
+            House = Blueprint("house", 1, buildings, false, "_checkConstructionArea", true);
             House.Prefab = SitePrefab(House, new[]
             {
                 new[] { (floor, new Vector3(0, 0, 0)), (WallPlain, new Vector3(0, 0.2f, 2)), (logPile, new Vector3(2.5f, 0, -2.5f)) },
@@ -314,9 +314,8 @@ namespace Example
             Campfire.Prefab = InstantPrefab(Campfire, new Vector3(1, 0.5f, 1));
             Fence = Blueprint("fence", 3, fences, true, "_chainConstucting", true, "_instantConstructionRequirements", Needs((Wood, 1)));
             Fence.Prefab = InstantPrefab(Fence, new Vector3(2, 1, 0.2f), true);
-            Tower = Blueprint("tower", 4, buildings, true, "_autoPlaceConstruction", true, "waitAutoplaceUntilBpUnlocked", true,
-                "_instantConstructionRequirements", Needs());
-            Tower.Prefab = InstantPrefab(Tower, new Vector3(2, 4, 2));
+            Tower = Blueprint("tower", 4, buildings, false, "_autoPlaceConstruction", true, "waitAutoplaceUntilBpUnlocked", true);
+            Tower.Prefab = SitePrefab(Tower, new[] { new[] { (floor, Vector3.zero) } });
             Well = Blueprint("well", 5, buildings, false, "_cannotDeconstruct", true);
             Well.Prefab = SitePrefab(Well, new[] { new[] { (roof, Vector3.zero) } });
             _databases.Add(Serialized.Asset<ConstructionBlueprintsDatabaseSO>("Blueprints", "Elements", new[] { House, Campfire, Fence, Tower, Well }));
@@ -342,7 +341,7 @@ namespace Example
             lamp.Add<ObjectInstaller>();
             Box(lamp, "Mesh", new Vector3(0, 0.5f, 0), new Vector3(0.3f, 1, 0.3f), 0, new Material(Shader.Find("Standard")) { name = "Wood" });
             GameObject light = lamp.Child("Light", new Vector3(0, 1, 0));
-            lamp.Add<ConstructionLightsObjectInstaller>("_lights", new[] { light.Add<Light>() });
+            lamp.Add<ConstructionLightsObjectInstaller>("_lightType", ConstructionLightType.Constructor, "_lights", new[] { light.Add<Light>() });
             lamp.Add<SaveObjectInstaller>();
             return Prefab(lamp);
         }
@@ -355,9 +354,10 @@ namespace Example
         {
             GameObject root = new GameObject(p_blueprint.name);
             GameObject visualizer = root.Child("Construction_Visualizer", Vector3.zero, 10);
-            GameObject trigger = Box(visualizer, "Trigger", new Vector3(0, p_size.y / 2, 0), p_size, 10);
+            GameObject trigger = Box(visualizer, "Trigger", new Vector3(0, p_size.y / 2, 0), p_size - new Vector3(0.1f, 0, 0.1f), 10);
             trigger.Add<ConstructionTriggers>();
-            root.Child("Foundation").Add<FoundationReferences>("_size", new Vector2(p_size.x, p_size.z), "_sampleResolution", new Vector2Int(2, 2));
+            root.Child("Foundation").Add<FoundationReferences>("_size", new Vector2(p_size.x, p_size.z), "_sampleResolution", new Vector2Int(2, 2),
+                "_top", 0.5f, "_bottom", -0.5f);
             root.Child("Navigation_Point", new Vector3(0, 0, -p_size.z)).Add<NavigationObject>();
             return root;
         }
@@ -375,13 +375,9 @@ namespace Example
             ConstructionSnapGroup[] snapGroups = null;
             if (p_snaps)
             {
-                GameObject snap = root.Child("Snap");
-                snapGroups = new[]
-                {
-                    Serialized.Value<ConstructionSnapGroup>("_transform", snap.transform,
-                        "_leftSide", snap.Child("Left", new Vector3(-p_size.x / 2, 0, 0)).transform, "_rightSide", snap.Child("Right", new Vector3(p_size.x / 2, 0, 0)).transform,
-                        "_forwardSide", snap.Child("Front", new Vector3(0, 0, p_size.z / 2)).transform, "_backSide", snap.Child("Back", new Vector3(0, 0, -p_size.z / 2)).transform)
-                };
+                // One snap group at each end: a new piece snaps its opposite end to the nearest end.
+                snapGroups = new[] { -1, 1 }.Select(x => root.Child("Snap", new Vector3(x * p_size.x / 2, 0, 0)).transform)
+                    .Select(x => Serialized.Value<ConstructionSnapGroup>("_transform", x, "_leftSide", x, "_rightSide", x, "_forwardSide", x, "_backSide", x)).ToArray();
             }
             Prefab(root);
             root.Add<ConstructionObjectInstaller>("_blueprint", p_blueprint, "_instantConstrictionGO", built, "_visualizerReferences", Visualizer(root),
@@ -398,13 +394,11 @@ namespace Example
         {
             GameObject root = ConstructionRoot(p_blueprint, new Vector3(6, 3, 6));
             GameObject site = root.Child("Site");
-            site.Child("Post").Add<ConstructionSitePost>();
-            site.Child("Decal").Add<ConstructionSiteDecal>();
             ConstructionSiteReferences references = new ConstructionSiteReferences { SiteGO = site, StagesRefs = new List<ConstructionStageReferences>() };
             List<ConstructionStage> stages = (List<ConstructionStage>)p_blueprint.Get("_stages");
             for (int i = 0; i < p_stages.Length; i++)
             {
-                GameObject stageObject = root.Child("Stage_" + i);
+                GameObject stageObject = site.Child("Stage_" + i);
                 ConstructionStage stage = new ConstructionStage(i);
                 ConstructionStageReferences stageReferences = new ConstructionStageReferences { StageGO = stageObject, ElementsRefs = new List<StageElementReferences>() };
                 for (int ii = 0; ii < p_stages[i].Length; ii++)
@@ -413,12 +407,15 @@ namespace Example
                     GameObject elementObject = Object.Instantiate(element.Prefab, stageObject.transform);
                     elementObject.name = element.Prefab.name;
                     elementObject.transform.localPosition = position;
-                    stage.Elements.Add(new ConstructionStageElement(i, ii, $"{p_blueprint.name}_{i}_{ii}", element, position, Quaternion.identity, Vector3.one));
+                    stage.Elements.Add(new ConstructionStageElement(i, ii, new Guid((int)p_blueprint.ElementID.Value, (short)i, (short)ii, new byte[8]).ToString(), element, position, Quaternion.identity, Vector3.one));
                     stageReferences.ElementsRefs.Add(new StageElementReferences(elementObject));
                 }
                 stages.Add(stage);
                 references.StagesRefs.Add(stageReferences);
             }
+            // After the stages: an element's stage is its stage object's sibling index under the site.
+            site.Child("Post").Add<ConstructionSitePost>();
+            site.Child("Decal").Add<ConstructionSiteDecal>();
 
             Prefab(root);
             root.Add<ConstructionObjectInstaller>("_blueprint", p_blueprint, "_siteReferences", references, "_visualizerReferences", Visualizer(root));
@@ -436,7 +433,7 @@ namespace Example
                 Composite("ConstructionRotate", "<Keyboard>/q", "<Keyboard>/e"), new InputAction("MouseScroll", "<Mouse>/scroll"),
                 new InputAction("ToggleConstructMode", "<Keyboard>/r"), new InputAction("ConstructionPanelActivation", "<Keyboard>/tab"),
                 new InputAction("ConstructionPanelNavigation", "<Mouse>/leftButton"), new InputAction("ConstructionPanelCancel", "<Mouse>/rightButton"),
-                new InputAction("MousePosition", "<Mouse>/position")
+                new InputAction("MousePosition", "<Mouse>/position"), new InputAction("UpgradePanel", "<Keyboard>/u")
             });
 
             InteractionDefinitionSO build = Serialized.Asset<InteractionDefinitionSO>("Build", "_elementID", new UintID(0x70002), "_input", InteractionInput.Primary);
@@ -446,7 +443,8 @@ namespace Example
             InteractionConfig = Serialized.Asset<InteractionSceneConfigSO>("Interaction Config", "_interactionDistance", 6f,
                 "_raycastMask", (LayerMask)LayerMask.GetMask("Default", "Construction", "Interaction", "InteractionGhost"),
                 "_interactionLayer", LayerMask.NameToLayer("Interaction"), "_interactionGhostLayer", LayerMask.NameToLayer("InteractionGhost"),
-                "_interactionAnimDefinition", Serialized.Asset<AnimationDefinitionSO>("Hit", "_stateName", "Hit"),
+                "_interactionAnimDefinition", Serialized.Asset<AnimationDefinitionSO>("Hit", "_stateName", "Hit",
+                    "_actionEvent", Serialized.Asset<AnimationEventSO>("Action")),
                 "_inputs", new[]
                 {
                     Serialized.Value<InteractionInputConfig>("_input", InteractionInput.Primary, "_action", new InputAction("Interact", "<Mouse>/leftButton"), "_isRepeatable", true),
@@ -464,8 +462,9 @@ namespace Example
                 "_visualizationRedMat", new Material(Shader.Find("Standard")) { name = "Visualizer_Red" },
                 "_constructionSfxEvent", new AK.Wwise.Event("Construct"), "_destructionSfxEvent", new AK.Wwise.Event("Destruct"),
                 "_largeResourceConstructionSfxEvent", new AK.Wwise.Event("Construct_Large"),
-                "_constructionMaterialDatas", new[] { new ConstructionMaterialData { MaterialType = ConstructionMaterialType.Generic, SurfaceSwitch = new AK.Wwise.Switch("Generic") } },
-                "_deconstructioRecoveredResourcePercentage", 0.5f,
+                "_constructionMaterialDatas", new[] { new ConstructionMaterialData { MaterialType = ConstructionMaterialType.Generic, SurfaceSwitch = new AK.Wwise.Switch("Generic") },
+                    new ConstructionMaterialData { MaterialType = ConstructionMaterialType.Wood, SurfaceSwitch = new AK.Wwise.Switch("Wood") } },
+                "_deconstructioRecoveredResourcePercentage", 0.5f, "_useConstructionArea", true,
                 "_deconstructionUnavailableLargeResource", Text("UI", "cannot_deconstruct_large"),
                 "_deconstructionUnavailableByGameProgress", Text("UI", "cannot_deconstruct_progress"),
                 "_moduleRadialNote", Note<TutorialNoteSO>("module"));
@@ -474,8 +473,12 @@ namespace Example
                 "_rotateTutorialNote", Note<RotateConstructionTutorialNoteSO>("rotate"), "_hammerItemCategory", HammersCategory,
                 "_toggleConstructionModeNode", Note<ToggleConstractionModeTutorialNoteSO>("toggle_mode"), "_hammerRadialNote", Note<TutorialNoteSO>("hammer_radial"));
             _toolsConfig = Serialized.Asset<ToolsSceneConfigSO>("Tools Config", "_toolsSlots", new[] { hand },
-                "_inputToCategoryMap", new[] { Serialized.Value<InputToCategory>("_category", HammersCategory, "_inputs", new[] { InteractionInput.Primary }) },
-                "_categoriesToInteractionMap", new[] { Serialized.Value<InteractionToCategory>("_category", HammersCategory, "_interactions", new[] { build }) });
+                "_inputToCategoryMap", new[]
+                {
+                    Serialized.Value<InputToCategory>("_category", HammersCategory, "_inputs", new[] { InteractionInput.Primary, InteractionInput.Secondary }),
+                    Serialized.Value<InputToCategory>("_category", Axe.Data.Category, "_inputs", new[] { InteractionInput.Primary })
+                },
+                "_categoriesToInteractionMap", new[] { Serialized.Value<InteractionToCategory>("_category", HammersCategory, "_interactions", new[] { build, deconstruct }) });
             _hand = hand;
         }
 
@@ -531,6 +534,9 @@ namespace Example
             bush.Add<ObjectInstaller>();
             bush.Add<LimitterObjectInstaller>();
             Objects["Bush"] = bush;
+
+            // The construction area: a house must overlap it (x and z from -4 to 4).
+            Box(World, "Construction_Area", Vector3.zero, new Vector3(8, 4, 8), LayerMask.NameToLayer("ConstructionArea")).GetComponent<MeshRenderer>().enabled = false;
         }
 
         private GameObject Place(GameObject p_prefab, string p_name, Vector3 p_position)

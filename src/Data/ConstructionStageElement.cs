@@ -376,7 +376,8 @@ namespace ElleLia.VF.Construction.Data
                 return;
             }
 
-            Dictionary<UintID, int> largeResourcesIDs = p_register.GetValue<Dictionary<UintID, int>>(3);
+            // Save leaves slot 3 out for an element whose resources were never set up (an upgrade of a later stage).
+            Dictionary<UintID, int> largeResourcesIDs = p_register.GetValue<Dictionary<UintID, int>>(3, true) ?? new Dictionary<UintID, int>();
             foreach (var pair in largeResourcesIDs)
             {
                 var type = p_container.Scene.Project.Databases.GetDatabaseElement<LargeResourceTypeSO>(pair.Key);

@@ -109,8 +109,13 @@ namespace ElleLia.VF.Interaction.Logic
 
         private void TryInteract(InteractionInput p_input, bool p_fromRepeating, bool p_fromAnimationEvent)
         {
+            // A press during an interaction is ignored; the held input repeats once it finishes.
             IInteractableObjectManager interactable = SelectedInteractable;
-            if (interactable == null || CurrentInteraction != null || interactable.InteractionDefinition.Input != p_input)
+            if (CurrentInteraction != null)
+            {
+                return;
+            }
+            if (interactable == null || interactable.InteractionDefinition.Input != p_input)
             {
                 _repeating = false;
                 return;

@@ -19,7 +19,7 @@ namespace ElleLia.VF.Save.Logic
         void Save();
 
         /// <summary>
-        /// Recreates the objects spawned at runtime, then loads every register found in the save file.
+        /// Recreates the objects spawned at runtime, then loads every register found in the save file; without a save file it does nothing.
         /// </summary>
         void Load();
     }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Save.Logic;
@@ -7,7 +9,7 @@ using UnityEngine;
 namespace ElleLia.VF.Save.Logic
 {
     /// <summary>
-    /// Saves the object's savable element in a register named by its SaveRegisterID. A scene object is
+    /// Saves each savable element of the object in a register named by its SaveRegisterID. A scene object is
     /// keyed by its hierarchy path; an object instantiated after the scene started gets a new id and
     /// is recreated from its prefab on load.
     /// </summary>
@@ -27,8 +29,8 @@ namespace ElleLia.VF.Save.Logic
 
         internal string SpawnID { get; set; }
         internal string Key => SpawnID ?? PathOf(Container.GameObject.transform);
-        internal bool CanSave => Savable != null && Savable.CanSaveObject;
-        private ISavableObjectManager Savable => Container.GetElement<ISavableObjectManager>();
+        internal bool CanSave => Savables.Any(x => x.CanSaveObject);
+        private List<ISavableObjectManager> Savables => Container.GetElements<ISavableObjectManager>();
 
         public void InitializeElement()
         {
@@ -52,18 +54,21 @@ namespace ElleLia.VF.Save.Logic
 
         public void SaveSceneObjectHandler(ISaveRegisterController p_register)
         {
-            if (CanSave)
+            foreach (ISavableObjectManager savable in Savables.Where(x => x.CanSaveObject))
             {
-                Savable.Save(((RegisterController)p_register).Child(new Guid(Savable.SaveRegisterID), true));
+                savable.Save(((RegisterController)p_register).Child(new Guid(savable.SaveRegisterID), true));
             }
         }
 
         public void LoadSceneObjectHandler(ILoadRegisterController p_register)
         {
-            RegisterController register = Savable == null ? null : ((RegisterController)p_register).Child(new Guid(Savable.SaveRegisterID));
-            if (register != null)
+            foreach (ISavableObjectManager savable in Savables)
             {
-                Savable.Load(register);
+                RegisterController register = ((RegisterController)p_register).Child(new Guid(savable.SaveRegisterID));
+                if (register != null)
+                {
+                    savable.Load(register);
+                }
             }
         }
 

@@ -80,6 +80,11 @@ namespace ElleLia.VF.Save.Logic
 
         public void Load()
         {
+            if (!File.Exists(_config.SavePath))
+            {
+                Debug.Log($"No save file at {_config.SavePath}");
+                return;
+            }
             var file = JsonSerializer.Deserialize<SaveFile>(File.ReadAllText(_config.SavePath), RegisterController.Options);
             foreach (SpawnData spawn in file.Spawned.Where(x => Objects.All(o => o.Key != x.ID)))
             {

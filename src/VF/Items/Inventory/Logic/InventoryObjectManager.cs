@@ -3,15 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
+using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Save.Logic;
 
 namespace ElleLia.VF.Items.Inventory.Logic
 {
     /// <summary>
     /// Items held by an object. Stackable items share one stack per ID; others get a stack each.
     /// </summary>
-    public class InventoryObjectManager : LogicManager<IObjectContainer>, IInventoryObjectManager
+    public class InventoryObjectManager : LogicManager<IObjectContainer>, IInventoryObjectManager, ISavableObjectManager
     {
+        private const string STACK_REGISTER = "451e793c-5952-4aeb-a1de-0c97e9f911ef";
+
         private readonly Dictionary<UlongID, Dictionary<Guid, ItemStack>> _stacks = new Dictionary<UlongID, Dictionary<Guid, ItemStack>>();
         private readonly Dictionary<UlongID, int> _locked = new Dictionary<UlongID, int>();
 
@@ -24,6 +28,9 @@ namespace ElleLia.VF.Items.Inventory.Logic
         }
 
         public IReadOnlyDictionary<UlongID, Dictionary<Guid, ItemStack>> ItemStacksLookup => _stacks;
+        public string SaveRegisterID => "8a1d3c52-6f0e-4b7a-9c21-3e5f7d9b0a14";
+        public bool CanSaveObject => true;
+        private ItemsDatabaseSO Database => Container.Scene.Project.Databases.GetElement<ItemsDatabaseSO>(true);
 
         public void Add(ItemStack p_stack) => Add(p_stack.Item, p_stack.Amount);
 
@@ -97,6 +104,24 @@ namespace ElleLia.VF.Items.Inventory.Logic
 
             _locked[p_itemID] -= p_amount;
             return true;
+        }
+
+        /// <summary>
+        /// One runtime register per stack; loading replaces the held stacks with the saved ones.
+        /// </summary>
+        public void Save(ISaveRegisterController p_register)
+        {
+            p_register.RemoveAllRuntimeElements();
+            foreach (ItemStack stack in _stacks.Values.SelectMany(x => x.Values))
+            {
+                p_register.SubscribeRuntimeRegisterSaveCallback(p_register.CreateRuntimeRegister(STACK_REGISTER), x => stack.Save(x, Database));
+            }
+        }
+
+        public void Load(ILoadRegisterController p_register)
+        {
+            _stacks.Clear();
+            p_register.SubscribeRuntimeRegisterLoadCallback(x => ItemStack.CreateAndLoad(x, Container.Scene, Database, Add));
         }
 
         private static UlongID ToID(ItemReference p_item) => new UlongID(p_item.ItemScheme.ElementID.Value);
