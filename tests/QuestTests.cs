@@ -111,12 +111,14 @@ namespace Construction.Tests
         {
             Assert.Equal(ConstructionState.Built, Construction(Scene.Objects["Well"]).State);
 
-            IConstruction well = Spawn(Scene.Well, 20);
-            Assert.NotEqual(ConstructionState.Built, well.State);
+            // The house's functional lamp is built under the site as well.
+            IConstruction house = Spawn(Scene.House, 20);
+            Assert.NotEqual(ConstructionState.Built, house.State);
             Frames(1);
-            Assert.Equal(ConstructionState.Built, well.State);
-            Assert.True(well.Site.SiteCompleted);
-            Assert.All(well.Site.Stages.SelectMany(x => x.Elements), x => Assert.True(x.IsConstructed));
+            Assert.Equal(ConstructionState.Built, house.State);
+            Assert.True(house.Site.SiteCompleted);
+            Assert.All(house.Site.Stages.SelectMany(x => x.Elements), x => Assert.True(x.IsConstructed));
+            Assert.Single(house.Site.FunctionalObjects);
         }
 
         [Fact]

@@ -134,8 +134,10 @@ namespace ElleLia.VF.Construction.Logic {
         #region SETUP...
 
         public void SetupSite() {
-            SetupStage();
+            // Shown first: BuildAllStages builds functional elements during SetupStage, and their
+            // prefabs only wake under a visible site.
             SetSiteVisibility(true);
+            SetupStage();
 
             _isSetup = true;
         }
