@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): materials, renderers, lights, cameras and sprites; nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine): materials, renderers, lights, cameras, sprites and canvas groups; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -214,7 +214,32 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position) =>
             ViewportPointToRay(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
+    }
 
+    public class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float _alpha = 1f;
+        [SerializeField] private bool _interactable = true;
+        [SerializeField] private bool _blocksRaycasts = true;
+
+        /// <summary>Clamped to 0..1, as in Unity.</summary>
+        public float alpha
+        {
+            get => _alpha;
+            set => _alpha = Mathf.Clamp01(value);
+        }
+
+        public bool interactable
+        {
+            get => _interactable;
+            set => _interactable = value;
+        }
+
+        public bool blocksRaycasts
+        {
+            get => _blocksRaycasts;
+            set => _blocksRaycasts = value;
+        }
     }
 }
 

@@ -66,32 +66,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class CanvasGroup : Behaviour
-    {
-        [SerializeField] private float _alpha = 1f;
-        [SerializeField] private bool _interactable = true;
-        [SerializeField] private bool _blocksRaycasts = true;
-
-        /// <summary>Clamped to 0..1, as in Unity.</summary>
-        public float alpha
-        {
-            get => _alpha;
-            set => _alpha = Mathf.Clamp01(value);
-        }
-
-        public bool interactable
-        {
-            get => _interactable;
-            set => _interactable = value;
-        }
-
-        public bool blocksRaycasts
-        {
-            get => _blocksRaycasts;
-            set => _blocksRaycasts = value;
-        }
-    }
-
     public abstract class LayoutGroup : MonoBehaviour
     {
     }
