@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ElleLia.Core.Architecture.Data;
@@ -42,7 +43,8 @@ namespace Example
                 {
                     Run(scene, words);
                 }
-                catch (Exception exception) when (exception is FormatException || exception is IndexOutOfRangeException || exception is InvalidOperationException)
+                catch (Exception exception) when (exception is FormatException || exception is IndexOutOfRangeException || exception is InvalidOperationException
+                    || exception is KeyNotFoundException)
                 {
                     Console.WriteLine($"Cannot run \"{line}\": {exception.Message}");
                 }
@@ -62,7 +64,7 @@ namespace Example
                     frames = int.Parse(p_words[1]);
                     break;
                 case "look":
-                    Vector3 point = p_words.Length == 2 ? p_scene.Objects[p_words[1]].transform.position : Vector(p_words, 1, 3);
+                    Vector3 point = p_words.Length == 2 ? p_scene.Objects[p_words[1]].transform.position : Vector(p_words, 1);
                     p_scene.Get<IMovementPlayerManager>().Look(point);
                     break;
                 case "walk":
@@ -142,7 +144,7 @@ namespace Example
 
         private static float Number(string p_word) => float.Parse(p_word, System.Globalization.CultureInfo.InvariantCulture);
 
-        private static Vector3 Vector(string[] p_words, int p_start, int p_count)
+        private static Vector3 Vector(string[] p_words, int p_start)
         {
             return new Vector3(Number(p_words[p_start]), Number(p_words[p_start + 1]), Number(p_words[p_start + 2]));
         }

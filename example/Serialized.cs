@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Example
 {
@@ -72,7 +71,5 @@ namespace Example
             }
             throw new MissingFieldException(p_type.Name, p_field);
         }
-
-        public static void Destroy(Object p_object) => Object.Destroy(p_object);
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time._frameCount++;
-            Time._unscaledTime += FrameSeconds;
             Time._time += FrameSeconds * Time.timeScale;
             RunPendingStarts();
             for (int step = 0; step < MaxFixedStepsPerFrame && Time._fixedTime + Time.fixedDeltaTime <= Time._time + 1e-6; step++)
@@ -245,7 +244,6 @@ namespace UnityEngine
                 bool due = c._wait switch
                 {
                     Coroutine.Wait.NextFrame => phase == Coroutine.Wait.NextFrame && Time._frameCount >= c._resumeFrame,
-                    Coroutine.Wait.Seconds => phase == Coroutine.Wait.NextFrame && Time._frameCount >= c._resumeFrame && Time._time + 1e-6 >= c._resumeTime,
                     Coroutine.Wait.Coroutine => phase == Coroutine.Wait.NextFrame && c._waitFor._done,
                     _ => c._wait == phase
                 };
@@ -303,11 +301,6 @@ namespace UnityEngine
                     case WaitForEndOfFrame:
                         c._wait = Coroutine.Wait.EndOfFrame;
                         return;
-                    case WaitForSeconds seconds:
-                        c._wait = Coroutine.Wait.Seconds;
-                        c._resumeFrame = Time._frameCount + 1;
-                        c._resumeTime = Time._time + seconds._seconds;
-                        return;
                     default:
                         c._wait = Coroutine.Wait.NextFrame;
                         c._resumeFrame = Time._frameCount + 1;
@@ -326,30 +319,23 @@ namespace UnityEngine
     public static class Time
     {
         internal static double _time;
-        internal static double _unscaledTime;
         internal static double _fixedTime;
         internal static int _frameCount;
         internal static bool _inFixedStep;
         private static float _fixedDeltaTime = 0.02f;
 
         public static float time => (float)(_inFixedStep ? _fixedTime : _time);
-        public static float fixedTime => (float)_fixedTime;
-        public static float unscaledTime => (float)_unscaledTime;
         public static float deltaTime => _inFixedStep ? fixedDeltaTime : _frameCount == 0 ? 0f : EngineLoop.FrameSeconds * timeScale;
-        public static float unscaledDeltaTime => _frameCount == 0 ? 0f : EngineLoop.FrameSeconds;
-        public static int frameCount => _frameCount;
         public static float timeScale { get; set; } = 1f;
 
         public static float fixedDeltaTime
         {
             get => _fixedDeltaTime;
-            set => _fixedDeltaTime = value;
         }
 
         internal static void ResetState()
         {
             _time = 0d;
-            _unscaledTime = 0d;
             _fixedTime = 0d;
             _frameCount = 0;
             _inFixedStep = false;

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -24,34 +24,12 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
-        public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => gray;
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public static bool operator ==(Color a, Color b) => a.Equals(b);
-        public static bool operator !=(Color a, Color b) => !a.Equals(b);
-
-        public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
-        public override bool Equals(object other) => other is Color c && Equals(c);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
         private Vector3 _center;
         private Vector3 _extents;
@@ -65,27 +43,18 @@ namespace UnityEngine
         public Vector3 center
         {
             get => _center;
-            set => _center = value;
         }
         public Vector3 size
         {
             get => _extents * 2f;
-            set => _extents = value * 0.5f;
-        }
-        public Vector3 extents
-        {
-            get => _extents;
-            set => _extents = value;
         }
         public Vector3 min
         {
             get => _center - _extents;
-            set => SetMinMax(value, max);
         }
         public Vector3 max
         {
             get => _center + _extents;
-            set => SetMinMax(min, value);
         }
 
         public void SetMinMax(Vector3 min, Vector3 max)
@@ -110,11 +79,6 @@ namespace UnityEngine
         }
 
         public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
-
-        public bool Equals(Bounds other) => _center.Equals(other._center) && _extents.Equals(other._extents);
-        public override bool Equals(object other) => other is Bounds b && Equals(b);
-        public override int GetHashCode() => HashCode.Combine(_center, _extents);
-        public override string ToString() => $"Center: {_center}, Extents: {_extents}";
     }
 
     public struct Ray
@@ -131,10 +95,8 @@ namespace UnityEngine
         public Vector3 direction
         {
             get => _direction;
-            set => _direction = value.normalized;
         }
 
         public Vector3 GetPoint(float distance) => origin + _direction * distance;
-        public override string ToString() => $"Origin: {origin}, Dir: {_direction}";
     }
 }

@@ -25,12 +25,6 @@ namespace UnityEngine
             }
             return EngineLoop.StartCoroutine(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, routine, null);
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, null, routine);
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null, null);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction
@@ -45,13 +39,11 @@ namespace UnityEngine
         internal bool _done;
         internal Wait _wait;
         internal int _resumeFrame;
-        internal double _resumeTime;
         internal Coroutine _waitFor;
 
         internal enum Wait
         {
             NextFrame,
-            Seconds,
             EndOfFrame,
             Coroutine
         }
@@ -66,16 +58,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction
     {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float _seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            _seconds = seconds;
-        }
     }
 
     // Awake / OnEnable / OnDisable bookkeeping shared by AddComponent, SetActive, SetParent, Instantiate and Destroy.

@@ -6,23 +6,12 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-
         private static readonly Dictionary<(int, int), (Collider a, Collider b)> _touching = new Dictionary<(int, int), (Collider, Collider)>();
 
         public static bool queriesHitTriggers { get; set; } = true;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
+            int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = default;
             Ray ray = new Ray(origin, direction);
@@ -180,15 +169,12 @@ namespace UnityEngine
     public enum QueryTriggerInteraction
     {
         UseGlobal,
-        Ignore,
         Collide
     }
 
     public enum RigidbodyInterpolation
     {
-        None,
-        Interpolate,
-        Extrapolate
+        None
     }
 
     public struct RaycastHit
@@ -198,7 +184,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     [Serializable]
@@ -210,12 +195,6 @@ namespace UnityEngine
         [SerializeField]
         private int m_Mask;
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -225,8 +204,6 @@ namespace UnityEngine
             _names = new string[32];
             Array.Copy(names, _names, Math.Min(names.Length, 32));
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < _names.Length ? _names[layer] ?? "" : "";
 
         public static int NameToLayer(string layerName)
         {
@@ -247,8 +224,6 @@ namespace UnityEngine
             }
             return mask;
         }
-
-        public override string ToString() => m_Mask.ToString();
     }
 
     public class Collider : Component
@@ -325,7 +300,6 @@ namespace UnityEngine
     // There are no meshes: treated as a box (a unit cube under the transform unless center/size are set).
     public class MeshCollider : BoxCollider
     {
-        public bool convex { get; set; }
     }
 
     public class TerrainCollider : Collider
@@ -436,8 +410,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public Vector3 velocity { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
     }
 }

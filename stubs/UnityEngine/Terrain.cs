@@ -7,21 +7,6 @@ namespace UnityEngine
     {
         public TerrainData terrainData { get; set; }
 
-        public static Terrain activeTerrain
-        {
-            get
-            {
-                foreach (Object o in EngineLoop.LiveObjects(false))
-                {
-                    if (o is Terrain t && t.enabled)
-                    {
-                        return t;
-                    }
-                }
-                return null;
-            }
-        }
-
         // Height at the world position's x and z, relative to the terrain's own y (as Unity returns it).
         public float SampleHeight(Vector3 worldPosition)
         {
@@ -38,7 +23,6 @@ namespace UnityEngine
 
         public int heightmapResolution
         {
-            get => _heightmapResolution;
             set
             {
                 _heightmapResolution = Math.Max(2, value);
@@ -53,34 +37,6 @@ namespace UnityEngine
         }
 
         public Vector3 heightmapScale => new Vector3(_size.x / (_heightmapResolution - 1), _size.y, _size.z / (_heightmapResolution - 1));
-
-        // heights[y, x] holds normalised heights (0..1 of size.y); y runs along z.
-        public float[,] GetHeights(int xBase, int yBase, int width, int height)
-        {
-            float[,] result = new float[height, width];
-            for (int y = 0; y < height; y++)
-            {
-                for (int x = 0; x < width; x++)
-                {
-                    result[y, x] = _heights[yBase + y, xBase + x];
-                }
-            }
-            return result;
-        }
-
-        public void SetHeights(int xBase, int yBase, float[,] heights)
-        {
-            for (int y = 0; y < heights.GetLength(0); y++)
-            {
-                for (int x = 0; x < heights.GetLength(1); x++)
-                {
-                    _heights[yBase + y, xBase + x] = Mathf.Clamp01(heights[y, x]);
-                }
-            }
-        }
-
-        public float GetHeight(int x, int y) =>
-            _heights[Math.Clamp(y, 0, _heightmapResolution - 1), Math.Clamp(x, 0, _heightmapResolution - 1)] * _size.y;
 
         public Vector3 GetInterpolatedNormal(float x, float y)
         {

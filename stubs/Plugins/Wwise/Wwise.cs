@@ -17,25 +17,9 @@ namespace AK.Wwise
 
         public string Name => _name;
 
-        /// <summary>Wwise's short id: the 32-bit FNV-1 hash of the lower-case name.</summary>
-        public uint Id
-        {
-            get
-            {
-                uint hash = 2166136261;
-                foreach (char c in (_name ?? "").ToLowerInvariant())
-                {
-                    hash = unchecked(hash * 16777619) ^ (byte)c;
-                }
-                return hash;
-            }
-        }
-
         public bool IsValid() => !string.IsNullOrEmpty(_name);
 
         protected static string NameOf(GameObject gameObject) => gameObject != null ? gameObject.name : "null";
-
-        public override string ToString() => _name;
     }
 
     [Serializable]
@@ -66,10 +50,6 @@ namespace AK.Wwise
     [Serializable]
     public class Switch : BaseType
     {
-        public Switch()
-        {
-        }
-
         public Switch(string name) : base(name)
         {
         }

@@ -62,12 +62,6 @@ namespace Zenject
             return Provide(matches[0]);
         }
 
-        /// <summary>default(TContract) when the contract is not bound.</summary>
-        public TContract TryResolve<TContract>() where TContract : class
-        {
-            return _bindings.Any(b => b.ContractType == typeof(TContract)) ? Resolve<TContract>() : null;
-        }
-
         // stand-in only: runs a ScriptableObjectInstaller against this container (sets its Container, calls
         // InstallBindings), as a SceneContext does with its installers.
         public void Install(ScriptableObjectInstaller installer)

@@ -3,8 +3,5 @@ namespace UnityEngine.Analytics
 {
     public enum Gender
     {
-        Male = 0,
-        Female = 1,
-        Unknown = 2
     }
 }

@@ -16,8 +16,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => (_listeners ??= new List<UnityAction>()).Add(call);
 
-        public void RemoveListener(UnityAction call) => _listeners?.Remove(call);
-
         public void RemoveAllListeners() => _listeners?.Clear();
 
         public void Invoke()
@@ -37,12 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0>
     {
         [NonSerialized] private List<UnityAction<T0>> _listeners;
-
-        public void AddListener(UnityAction<T0> call) => (_listeners ??= new List<UnityAction<T0>>()).Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => _listeners?.Remove(call);
-
-        public void RemoveAllListeners() => _listeners?.Clear();
 
         public void Invoke(T0 arg0)
         {

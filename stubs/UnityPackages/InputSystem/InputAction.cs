@@ -22,8 +22,7 @@ namespace UnityEngine.InputSystem
         {
             DontUseShortDisplayNames = 1 << 0,
             DontOmitDevice = 1 << 1,
-            DontIncludeInteractions = 1 << 2,
-            IgnoreBindingOverrides = 1 << 3
+            DontIncludeInteractions = 1 << 2
         }
 
         public string name { get; set; }
@@ -39,7 +38,7 @@ namespace UnityEngine.InputSystem
         /// "&lt;Mouse&gt;/leftButton" gives "LMB" ("Left Button" with DontUseShortDisplayNames); the device is prefixed
         /// with DontOmitDevice, the interaction ("Hold E") unless DontIncludeInteractions.
         /// </summary>
-        public string ToDisplayString(DisplayStringOptions options = 0)
+        public string ToDisplayString(DisplayStringOptions options)
         {
             if (string.IsNullOrEmpty(path))
             {
@@ -109,13 +108,7 @@ namespace UnityEngine.InputSystem
                 this.phase = phase;
             }
 
-            public InputAction action => _action;
             public InputActionPhase phase { get; }
-            public bool started => phase == InputActionPhase.Started;
-            public bool performed => phase == InputActionPhase.Performed;
-            public bool canceled => phase == InputActionPhase.Canceled;
-
-            public T ReadValue<T>() where T : struct => _action.ReadValue<T>();
         }
 
         /// <summary>Adds the parts of a composite binding added with <see cref="AddCompositeBinding"/>.</summary>
@@ -137,7 +130,7 @@ namespace UnityEngine.InputSystem
         private bool _pressed;
 
         /// <summary>Like Unity's, a new action starts disabled; a disabled action ignores input.</summary>
-        public InputAction(string name = null, string binding = null, string interactions = null)
+        public InputAction(string name, string binding = null, string interactions = null)
         {
             this.name = name;
             if (binding != null)
@@ -153,7 +146,6 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public bool enabled { get; private set; }
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
-        public IReadOnlyList<InputBinding> bindings => _bindings;
 
         public void Enable()
         {
@@ -164,22 +156,7 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        /// <summary>Cancels an action in progress, then stops it.</summary>
-        public void Disable()
-        {
-            if (!enabled)
-            {
-                return;
-            }
-            if (phase == InputActionPhase.Started || phase == InputActionPhase.Performed)
-            {
-                Reset(true);
-            }
-            enabled = false;
-            phase = InputActionPhase.Disabled;
-        }
-
-        public void AddBinding(string path, string interactions = null)
+        public void AddBinding(string path, string interactions)
         {
             _bindings.Add(new InputBinding { path = path, interactions = interactions });
         }
@@ -208,7 +185,7 @@ namespace UnityEngine.InputSystem
         public bool IsPressed() => _pressed;
 
         /// <summary>Every binding's display string, joined with " | "; a composite shows its parts joined with "/".</summary>
-        public string GetBindingDisplayString(InputBinding.DisplayStringOptions options = 0)
+        public string GetBindingDisplayString(InputBinding.DisplayStringOptions options)
         {
             var parts = new List<string>();
             for (int i = 0; i < _bindings.Count; i++)
@@ -222,7 +199,7 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>The binding's display string; for a composite, its parts' joined with "/".</summary>
-        public string GetBindingDisplayString(int bindingIndex, InputBinding.DisplayStringOptions options = 0)
+        public string GetBindingDisplayString(int bindingIndex, InputBinding.DisplayStringOptions options)
         {
             if (bindingIndex < 0 || bindingIndex >= _bindings.Count)
             {
@@ -291,8 +268,6 @@ namespace UnityEngine.InputSystem
             Raise(InputActionPhase.Performed, performed);
             return true;
         }
-
-        public override string ToString() => name;
 
         private void Reset(bool raiseCanceled)
         {

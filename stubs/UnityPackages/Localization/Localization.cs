@@ -21,8 +21,6 @@ namespace UnityEngine.Localization
         {
             return new TableReference { _tableCollectionName = tableCollectionName };
         }
-
-        public override string ToString() => _tableCollectionName ?? "";
     }
 
     [Serializable]
@@ -38,18 +36,13 @@ namespace UnityEngine.Localization
         {
             return new TableEntryReference { _key = key };
         }
-
-        public override string ToString() => _key ?? "";
     }
 
     [Serializable]
     public class LocalizedString
     {
-        public delegate void ChangeHandler(string value);
-
         [SerializeField] private TableReference _tableReference;
         [SerializeField] private TableEntryReference _tableEntryReference;
-        [NonSerialized] private ChangeHandler _stringChanged;
 
         public LocalizedString()
         {
@@ -61,53 +54,17 @@ namespace UnityEngine.Localization
             _tableEntryReference = entryReference;
         }
 
-        public TableReference TableReference
-        {
-            get => _tableReference;
-            set => _tableReference = value;
-        }
-
-        public TableEntryReference TableEntryReference
-        {
-            get => _tableEntryReference;
-            set => _tableEntryReference = value;
-        }
-
         /// <summary>True when the reference names no table or no entry.</summary>
         public bool IsEmpty => _tableReference.IsEmpty || _tableEntryReference.IsEmpty;
 
-        /// <summary>Used by <see cref="GetLocalizedString()"/> and <see cref="RefreshString"/>.</summary>
-        public IList<object> Arguments { get; set; }
-
-        /// <summary>A handler added is called at once with the current string, then on every refresh.</summary>
-        public event ChangeHandler StringChanged
-        {
-            add
-            {
-                _stringChanged += value;
-                value(GetLocalizedString());
-            }
-            remove => _stringChanged -= value;
-        }
+        /// <summary>Used by <see cref="GetLocalizedString()"/>.</summary>
+        public IList<object> Arguments { get; }
 
         public string GetLocalizedString()
         {
             object[] arguments = Arguments == null ? null : new List<object>(Arguments).ToArray();
             return LocalizationSettings.StringDatabase.GetLocalizedString(_tableReference, _tableEntryReference, arguments);
         }
-
-        public string GetLocalizedString(params object[] arguments)
-        {
-            return LocalizationSettings.StringDatabase.GetLocalizedString(_tableReference, _tableEntryReference, arguments);
-        }
-
-        public bool RefreshString()
-        {
-            _stringChanged?.Invoke(GetLocalizedString());
-            return _stringChanged != null;
-        }
-
-        public override string ToString() => $"{_tableReference}/{_tableEntryReference}";
     }
 }
 
@@ -156,20 +113,11 @@ namespace UnityEngine.Localization.Components
         public LocalizedString StringReference
         {
             get => _stringReference;
-            set
-            {
-                _stringReference = value;
-                if (isActiveAndEnabled)
-                {
-                    RefreshString();
-                }
-            }
         }
 
         public UnityEvent<string> OnUpdateString
         {
             get => _onUpdateString ??= new UnityEvent<string>();
-            set => _onUpdateString = value;
         }
 
         public void RefreshString()

@@ -51,18 +51,10 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private ButtonClickedEvent _onClick = new ButtonClickedEvent();
-        [SerializeField] private bool _interactable = true;
 
         public ButtonClickedEvent onClick
         {
             get => _onClick ??= new ButtonClickedEvent();
-            set => _onClick = value;
-        }
-
-        public bool interactable
-        {
-            get => _interactable;
-            set => _interactable = value;
         }
     }
 
@@ -71,10 +63,6 @@ namespace UnityEngine.UI
     }
 
     public class HorizontalLayoutGroup : LayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : LayoutGroup
     {
     }
 
