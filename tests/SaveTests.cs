@@ -78,6 +78,7 @@ namespace Construction.Tests
             built.Site.BuildAllStages();
             Hammer(Scene).Sharpen(10, 20, 0);
             Hammer(Scene).TakeDurability(5);
+            Object.Destroy(Scene.Objects["Tower"]);
             Run("equip hammer", "frames 3", "save");
 
             SampleScene fresh = LoadInFreshScene();
@@ -94,6 +95,7 @@ namespace Construction.Tests
             Assert.Equal(ConstructionState.Built, loadedBuilt.State);
             Assert.True(loadedBuilt.Site.Stages.SelectMany(x => x.Elements).All(x => x.IsConstructed));
             Assert.Equal(ConstructionState.Built, Find(fresh, fresh.Fence, 6, -8).State);
+            Assert.True(fresh.Objects["Tower"] == null);
 
             Assert.Equal("Build House: 1/1", ((QuestNode)fresh.Scene.ResolveFromZenject<Node[]>()[0]).GetObjectiveText());
             ToolItem hammer = Hammer(fresh);

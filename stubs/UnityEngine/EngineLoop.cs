@@ -107,9 +107,10 @@ namespace UnityEngine
             {
                 case GameObject go:
                     Lifecycle.Deactivate(go);
+                    // OnDestroy still sees the object under its parent, as in Unity.
+                    DestroyTree(go);
                     go._transform._parent?._children.Remove(go._transform);
                     go._transform._parent = null;
-                    DestroyTree(go);
                     break;
                 case Transform t:
                     Debug.LogError($"Can't destroy Transform component of '{t.name}'. Destroy the GameObject instead.");

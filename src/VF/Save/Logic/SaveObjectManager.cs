@@ -40,7 +40,14 @@ namespace ElleLia.VF.Save.Logic
             }
         }
 
-        public void DisposeElement() => _sceneManager.Objects.Remove(this);
+        public void DisposeElement()
+        {
+            _sceneManager.Objects.Remove(this);
+            if (SpawnID == null)
+            {
+                _sceneManager.RemovedSceneObjects.Add(Key);
+            }
+        }
 
         public void SetBlockSave(bool p_block)
         {

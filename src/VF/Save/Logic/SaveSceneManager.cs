@@ -19,6 +19,10 @@ namespace ElleLia.VF.Save.Logic
     internal class SaveSceneManager : LogicManager<ISceneContainer>, ISaveSceneManager, IInitializeElement, ILateTickElement
     {
         internal readonly List<SaveObjectManager> Objects = new();
+        /// <summary>
+        /// Keys of scene objects destroyed in this run, so a new run takes them away again on load.
+        /// </summary>
+        internal readonly HashSet<string> RemovedSceneObjects = new();
 
         private readonly SaveConfigSO _config;
         private readonly SaveElementsDatabaseSO _database;
@@ -54,7 +58,7 @@ namespace ElleLia.VF.Save.Logic
 
         public void Save()
         {
-            var file = new SaveFile();
+            var file = new SaveFile { Removed = RemovedSceneObjects.ToList() };
             foreach (SaveObjectManager obj in Objects.Where(x => x.CanSave))
             {
                 file.Registers.Add(obj.Key, Write(obj.SaveSceneObjectHandler));
@@ -94,6 +98,12 @@ namespace ElleLia.VF.Save.Logic
                 instance.GetComponent<ObjectInstaller>().ObjectContainer.GetElement<SaveObjectManager>(true).SpawnID = spawn.ID;
             }
 
+            foreach (SaveObjectManager obj in Objects.Where(x => x.SpawnID == null && file.Removed.Contains(x.Key)).ToArray())
+            {
+                Objects.Remove(obj);
+                UnityEngine.Object.Destroy(obj.Container.GameObject);
+            }
+
             // Objects first, so registers that count object events (quests, achievements) end with their saved values.
             foreach (SaveObjectManager obj in Objects.ToArray())
             {
@@ -125,6 +135,7 @@ namespace ElleLia.VF.Save.Logic
         {
             public Dictionary<string, RegisterData> Registers { get; set; } = new();
             public List<SpawnData> Spawned { get; set; } = new();
+            public List<string> Removed { get; set; } = new();
         }
 
         private class SpawnData
