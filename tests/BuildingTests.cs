@@ -112,6 +112,8 @@ namespace Construction.Tests
             Assert.Equal(0, Delivered(house, 0, 0, Scene.Wood));
             Assert.Contains("[Warning] Outside the construction area", Output.ToString());
             Assert.Equal(50, Scene.Get<IEquipmentPlayerManager>().GetItemInHand<ToolItem>().Durability);
+            // The wood locked for the refused hit is free again.
+            Assert.True(Scene.Get<IInventoryObjectManager>().LockItem(new UlongID(1), 30));
         }
 
         [Fact]

@@ -966,6 +966,8 @@ namespace ElleLia.VF.Construction.Logic {
                     Debug.DrawLine(closestPoint, plaerPos, Color.red, 5);
 
                     _notificationSceneManager.Print(new WarningNotification("warning_exit_stage_to_build", "UI"));
+                    // The resource locked for this hit is released, as the hit delivers nothing.
+                    if(_constructionInteraction.Resource != null) _constructionInteraction.InstigatorEq.Inventory.UnlockItem(_constructionInteraction.Resource.ID, _constructionInteraction.ResourceAmount);
 
                     return;
                 }
