@@ -19,6 +19,7 @@ namespace ElleLia.VF.Achievements.Logic
 
     /// <summary>
     /// Watches one achievement's condition; the achievements manager drives its lifecycle and its save register.
+    /// The store platform is not rebuilt: an unlock is recorded here and printed.
     /// </summary>
     public abstract class AchievementController
     {

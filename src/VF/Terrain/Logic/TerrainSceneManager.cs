@@ -14,7 +14,8 @@ namespace ElleLia.VF.Terrain.Logic
     }
 
     /// <summary>
-    /// The scene's terrain and the areas whose details (grass and such) are cut away, per owner.
+    /// The scene's terrain and the areas whose details (grass and such) are cut away, per owner. The stand-in terrain
+    /// has no detail layers, so the cut areas are recorded here and answer HasDetailsAt.
     /// </summary>
     public class TerrainSceneManager : LogicManager<ISceneContainer>, ITerrainSceneManager
     {
