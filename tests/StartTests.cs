@@ -23,8 +23,10 @@ namespace Construction.Tests
             Assert.False(manager.IsBlueprintLocked(Scene.House));
             Assert.Equal(Enum.GetValues(typeof(ModuleType)).Length, manager.ModulesLookup.Count);
             Assert.Equal(new[] { Scene.WallPlain, Scene.WallWindow }, manager.ModulesLookup[ModuleType.Wall3x2]);
-            Assert.NotNull(Scene.Get<ConstructionPlayerManager>());
-            Assert.False(Scene.Get<IToolsPlayerManager>().HasAnyTool());
+            // The player's managers are installed and initialized: the tools manager follows the equipment.
+            Run("equip hammer");
+            Assert.Equal(PlayerConstructionMode.CONSTRUCT, Scene.Get<ConstructionPlayerManager>().CurrentMode);
+            Assert.True(Scene.Get<IToolsPlayerManager>().HasAnyTool());
             Assert.Contains("Construction Added: <color=red>well</color>", Output.ToString());
         }
 
