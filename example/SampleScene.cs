@@ -228,11 +228,21 @@ namespace Example
             return p_component;
         }
 
+        /// <summary>
+        /// A material of a lit shader, which gives it a white _BaseColor.
+        /// </summary>
+        private static Material Lit(string p_name)
+        {
+            Material material = new Material(Shader.Find("Standard")) { name = p_name };
+            material.SetColor("_BaseColor", Color.white);
+            return material;
+        }
+
         private static GameObject Box(GameObject p_parent, string p_name, Vector3 p_position, Vector3 p_size, int p_layer = 0, Material p_material = null)
         {
             GameObject box = p_parent.Child(p_name, p_position, p_layer);
             box.Add<BoxCollider>().size = p_size;
-            box.Add<MeshRenderer>().sharedMaterials = new[] { p_material ?? new Material(Shader.Find("Standard")) { name = "Blank" } };
+            box.Add<MeshRenderer>().sharedMaterials = new[] { p_material ?? Lit("Blank") };
             return box;
         }
 
@@ -279,7 +289,7 @@ namespace Example
         private GameObject ElementPrefab(string p_name, Vector3 p_size)
         {
             GameObject prefab = _prefabs.Child(p_name);
-            Box(prefab, "Mesh", new Vector3(0, p_size.y / 2, 0), p_size, 0, new Material(Shader.Find("Standard")) { name = "Wood" });
+            Box(prefab, "Mesh", new Vector3(0, p_size.y / 2, 0), p_size, LayerMask.NameToLayer("Construction"), Lit("Wood"));
             return Prefab(prefab);
         }
 
@@ -322,8 +332,8 @@ namespace Example
 
             _databases.Add(Serialized.Asset<GhostMaterialsDatabaseSO>("Ghost Materials", "Elements", new[]
             {
-                Serialized.Asset<GhostMaterialSO>("Wood Ghost", "_default", new Material(Shader.Find("Standard")) { name = "Wood" },
-                    "_ghost", new Material(Shader.Find("Standard")) { name = "Wood_Ghost" })
+                Serialized.Asset<GhostMaterialSO>("Wood Ghost", "_default", Lit("Wood"),
+                    "_ghost", Lit("Wood_Ghost"))
             }));
         }
 
@@ -339,7 +349,7 @@ namespace Example
         {
             GameObject lamp = _prefabs.Child("Lamp_Functional");
             lamp.Add<ObjectInstaller>();
-            Box(lamp, "Mesh", new Vector3(0, 0.5f, 0), new Vector3(0.3f, 1, 0.3f), 0, new Material(Shader.Find("Standard")) { name = "Wood" });
+            Box(lamp, "Mesh", new Vector3(0, 0.5f, 0), new Vector3(0.3f, 1, 0.3f), 0, Lit("Wood"));
             GameObject light = lamp.Child("Light", new Vector3(0, 1, 0));
             lamp.Add<ConstructionLightsObjectInstaller>("_lightType", ConstructionLightType.Constructor, "_lights", new[] { light.Add<Light>() });
             lamp.Add<SaveObjectInstaller>();
@@ -454,12 +464,12 @@ namespace Example
 
             Config = Serialized.Asset<ConstructionSceneConfigSO>("Construction Scene Config",
                 "_constructionElementsStaticLayerMask", (LayerMask)LayerMask.GetMask("ConstructionStatic"),
-                "_contructionCollideLayerMask", (LayerMask)LayerMask.GetMask("Construction", "Player"),
+                "_contructionCollideLayerMask", (LayerMask)LayerMask.GetMask("Construction", "Player", "Visualizer"),
                 "_constructionRemovalLayerMask", (LayerMask)LayerMask.GetMask("Removable"),
                 "_tool1SlotDefinition", hand, "_lockedConstructionsOnStartup", new[] { Tower },
                 "_hammersCategory", HammersCategory, "_hammerTiersInfluences", new List<HammerTiersInfluence> { new HammerTiersInfluence(ToolData.Tier.COPPER).Set("_itemsPerHit", 2) },
-                "_visualizationGreenMat", new Material(Shader.Find("Standard")) { name = "Visualizer_Green" },
-                "_visualizationRedMat", new Material(Shader.Find("Standard")) { name = "Visualizer_Red" },
+                "_visualizationGreenMat", Lit("Visualizer_Green"),
+                "_visualizationRedMat", Lit("Visualizer_Red"),
                 "_constructionSfxEvent", new AK.Wwise.Event("Construct"), "_destructionSfxEvent", new AK.Wwise.Event("Destruct"),
                 "_largeResourceConstructionSfxEvent", new AK.Wwise.Event("Construct_Large"),
                 "_constructionMaterialDatas", new[] { new ConstructionMaterialData { MaterialType = ConstructionMaterialType.Generic, SurfaceSwitch = new AK.Wwise.Switch("Generic") },
@@ -478,7 +488,11 @@ namespace Example
                     Serialized.Value<InputToCategory>("_category", HammersCategory, "_inputs", new[] { InteractionInput.Primary, InteractionInput.Secondary }),
                     Serialized.Value<InputToCategory>("_category", Axe.Data.Category, "_inputs", new[] { InteractionInput.Primary })
                 },
-                "_categoriesToInteractionMap", new[] { Serialized.Value<InteractionToCategory>("_category", HammersCategory, "_interactions", new[] { build, deconstruct }) });
+                "_categoriesToInteractionMap", new[]
+                {
+                    Serialized.Value<InteractionToCategory>("_category", HammersCategory, "_interactions", new[] { build, deconstruct }),
+                    Serialized.Value<InteractionToCategory>("_category", Axe.Data.Category, "_interactions", new InteractionDefinitionSO[0])
+                });
             _hand = hand;
         }
 

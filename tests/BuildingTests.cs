@@ -80,6 +80,8 @@ namespace Construction.Tests
 
             // The log pile takes the carried log, once; the stage then advances.
             Run("unequip", "look Log", "press Interact", "release Interact", "frames 5");
+            // The mode change restores the layers recorded while ghosts: a built element keeps the construction layer.
+            Assert.Equal(Scene.Config.ConstructionLayer, Element(house, 0, 0).GetComponentInChildren<Collider>().gameObject.layer);
             Look(Element(house, 0, 2));
             Run("hold Interact 3");
             Assert.Equal(1, house.Site.Stages[0].Elements[2].DeliveredLargeResources[0].Amount);

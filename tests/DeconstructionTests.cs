@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
+using ElleLia.Core.Management.Logic;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Construction.Logic;
 using ElleLia.VF.Items.Data;
@@ -98,6 +99,7 @@ namespace Construction.Tests
             Assert.True(campfire.GameObject == null);
             Assert.Equal(new IConstruction[] { campfire }, removed);
             Assert.True(Scene.Objects["Bush"].activeInHierarchy);
+            Assert.Equal(ObjectLimitterFlags.None, Scene.Objects["Bush"].GetContainer().GetElement<ILimitterObjectManager>(true).Flags);
             Assert.DoesNotContain("Header: Campfire", Screen());
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Management.Logic;
@@ -65,6 +66,11 @@ namespace Construction.Tests
             Assert.False(bush.activeSelf);
             Assert.Equal(ObjectLimitterFlags.Sleep, bush.GetComponent<ObjectInstaller>().ObjectContainer.GetElement<ILimitterObjectManager>(true).Flags);
             Assert.False(Scene.Scene.GetElement<ITerrainSceneManager>(true).HasDetailsAt(house.Transform.position));
+
+            // The site's visualizer trigger blocks a new placement over it.
+            StartPlacing(Scene.Campfire, FormattableString.Invariant($"{house.Transform.position.x} 0 {house.Transform.position.z}"));
+            Place();
+            Assert.Contains("Cannot build! Reason: NON_OVERLAPPING", Output.ToString());
         }
 
         [Fact]
@@ -137,6 +143,9 @@ namespace Construction.Tests
         [Fact]
         public void HammerGivesConstructModeTheToggleFlipsItAndReequippingRestoresIt()
         {
+            ConstructionObjectManager campfire = StartPlacing(Scene.Campfire, "-3 0 -4");
+            Place();
+            Color Tint() => campfire.InstantConstructionGo.GetComponent<MeshRenderer>().sharedMaterials[0].GetColor("_BaseColor");
             Run("equip hammer");
             Assert.Equal(PlayerConstructionMode.CONSTRUCT, Player.CurrentMode);
             Assert.Contains("[Screen] Note: Hold [R] to switch between building and deconstructing", Screen());
@@ -149,9 +158,11 @@ namespace Construction.Tests
             Run("hold ToggleConstructMode 0.6");
             Assert.Equal(PlayerConstructionMode.DECONSTRUCT, Player.CurrentMode);
             Assert.Contains("[Note closed] Hold [R] to switch", Output.ToString());
+            Assert.Equal(new Color(0.96f, 0.03f, 0.03f), Tint());
 
             Run("unequip");
             Assert.Equal(PlayerConstructionMode.NONE, Player.CurrentMode);
+            Assert.Equal(Color.white, Tint());
             Assert.DoesNotContain("Open the construction menu with the hammer in hand", Screen());
             Run("hold ToggleConstructMode 0.6");
             Assert.Equal(PlayerConstructionMode.NONE, Player.CurrentMode);

@@ -153,10 +153,15 @@ namespace Construction.Tests
             Submit();
             Assert.False(storage.IsAvailable);
             Assert.True(floorObject.activeSelf);
+            Assert.False(house.Site.References.StagesRefs[1].ElementsRefs[2].Object.activeSelf);
             Submit();
             storage.ConstructElement();
 
             Assert.False(floorObject.activeSelf);
+            // A built upgrade's row takes no input: submit does not click it.
+            Output.GetStringBuilder().Clear();
+            Submit();
+            Assert.DoesNotContain("Post Select", Output.ToString());
             Assert.Equal(Scene.StorageUpgrade.Definitions, built);
             Assert.Equal(new[] { Scene.StorageUpgrade }, sceneBuilt);
             Assert.DoesNotContain("Amount: 1", Screen());

@@ -8,6 +8,9 @@ using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Construction.Logic;
 using ElleLia.VF.Construction.Presentation;
 using ElleLia.VF.Construction.Tools.Data;
+using ElleLia.VF.Construction.Tools.Logic;
+using ElleLia.VF.Items.Data;
+using ElleLia.VF.Items.Inventory.Equipment.Logic;
 using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.Save.Data;
@@ -118,9 +121,12 @@ namespace Construction.Tests
             Assert.Contains($"No save file at {SavePath}", Output.ToString());
 
             Place(Scene, Scene.House, 0, -2);
-            Run("save", "load", "frames 3");
+            Run("equip hammer", "save", "load", "frames 3");
 
             Assert.Single(Scene.Scene.GetElement<IConstructionSceneManager>().ConstructionsLookup.Values.SelectMany(x => x), x => x.Blueprint == Scene.House);
+            // The held stack was replaced by the loaded ones: the hand is empty and no tool is tracked.
+            Assert.Null(Scene.Get<IEquipmentPlayerManager>().GetItemInHand<Item>());
+            Assert.False(Scene.Get<IToolsPlayerManager>().HasAnyTool());
         }
 
         [Fact]

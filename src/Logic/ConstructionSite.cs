@@ -444,6 +444,8 @@ namespace ElleLia.VF.Construction.Logic {
             _prevConstructionMode = p_prevMode;
 
             RefreshConstructionMode();
+            // The change is applied: later refreshes tear down and apply the current mode.
+            _prevConstructionMode = _currentConstructionMode;
         }
 
         private void EnableDeconstructMode() {

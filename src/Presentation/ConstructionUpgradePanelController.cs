@@ -108,9 +108,16 @@ namespace ElleLia.VF.Construction.Presentation
 
         private void SubmitHandler()
         {
-            if (_rows.Count > 0)
+            if (_rows.Count == 0)
             {
-                _rows[_hoveredRow].GetComponentInChildren<Button>().onClick.Invoke();
+                return;
+            }
+
+            // As a pointer would: a row that takes no input (a built upgrade) is not clicked.
+            Button l_button = _rows[_hoveredRow].GetComponentInChildren<Button>();
+            if (l_button.IsInteractable())
+            {
+                l_button.onClick.Invoke();
             }
         }
     }

@@ -149,8 +149,6 @@ namespace UnityEngine
             return list.ConvertAll(c => (T)(object)c).ToArray();
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
         public T GetComponentInParent<T>(bool includeInactive)
         {
             T[] all = GetComponentsInParent<T>(includeInactive);

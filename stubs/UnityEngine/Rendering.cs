@@ -46,6 +46,7 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => _floats[name] = value;
         public void SetColor(string name, Color value) => _colors[name] = value;
+        public Color GetColor(string name) => _colors.GetValueOrDefault(name);
     }
 
     public sealed class Sprite : Object

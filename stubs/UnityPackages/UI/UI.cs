@@ -1,5 +1,6 @@
 // Stand-in for Unity's UI package (UnityEngine.UI): components keep their values; nothing is drawn or laid out.
 using System;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -56,6 +57,9 @@ namespace UnityEngine.UI
         {
             get => _onClick ??= new ButtonClickedEvent();
         }
+
+        /// <summary>As a Selectable: it takes input while no CanvasGroup above it is made not interactable.</summary>
+        public bool IsInteractable() => GetComponentsInParent<CanvasGroup>().All(x => x.interactable);
     }
 
     public abstract class LayoutGroup : MonoBehaviour

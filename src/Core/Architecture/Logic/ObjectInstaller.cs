@@ -45,11 +45,11 @@ namespace ElleLia.Core.Architecture.Logic
     public static class GameObjectContainerExtensions
     {
         /// <summary>
-        /// The container of the nearest ObjectInstaller at or above this object, or null.
+        /// The container of the nearest ObjectInstaller at or above this object, active or not, or null.
         /// </summary>
         public static IObjectContainer GetContainer(this GameObject p_gameObject)
         {
-            ObjectInstaller installer = p_gameObject.GetComponentInParent<ObjectInstaller>();
+            ObjectInstaller installer = p_gameObject.GetComponentInParent<ObjectInstaller>(true);
             return installer != null ? installer.ObjectContainer : null;
         }
     }

@@ -5,6 +5,7 @@ using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Items.Inventory.Equipment.Logic;
 using ElleLia.VF.Save.Logic;
 
 namespace ElleLia.VF.Items.Inventory.Logic
@@ -118,8 +119,12 @@ namespace ElleLia.VF.Items.Inventory.Logic
             }
         }
 
+        /// <summary>
+        /// The hand is emptied first: its stack is not among the loaded ones.
+        /// </summary>
         public void Load(ILoadRegisterController p_register)
         {
+            Container.GetElement<IEquipmentPlayerManager>(false)?.Unequip();
             _stacks.Clear();
             p_register.SubscribeRuntimeRegisterLoadCallback(x => ItemStack.CreateAndLoad(x, Container.Scene, Database, Add));
         }
