@@ -9,18 +9,19 @@ using Xunit;
 namespace Construction.Tests
 {
     /// <summary>
-    /// Starts the example's sample scene for each test and captures what it prints.
+    /// Starts the example's sample scene for each test, captures what it prints and deletes its save file when done.
     /// </summary>
     public abstract class SceneTest : IDisposable
     {
         protected readonly SampleScene Scene;
         protected readonly StringWriter Output = new StringWriter();
         private readonly TextWriter _console = Console.Out;
+        private readonly string _savePath = Path.Combine(Path.GetTempPath(), $"construction-test-{Guid.NewGuid()}.save");
 
         protected SceneTest()
         {
             Console.SetOut(Output);
-            Scene = SampleScene.Start(Path.Combine(Path.GetTempPath(), $"construction-test-{Guid.NewGuid()}.save"));
+            Scene = SampleScene.Start(_savePath);
             EngineLoop.RunFrame();
         }
 
@@ -47,6 +48,7 @@ namespace Construction.Tests
         {
             EngineLoop.Reset();
             Console.SetOut(_console);
+            File.Delete(_savePath);
         }
     }
 }

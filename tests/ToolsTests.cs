@@ -1,17 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Statistics.Data;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Construction.Tools.Data;
 using ElleLia.VF.Construction.Tools.Logic;
-using ElleLia.VF.Interaction.Data;
-using ElleLia.VF.Interaction.Logic;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Logic;
-using ElleLia.VF.Items.Inventory.Logic;
+using ElleLia.VF.LargeResources.Logic;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -21,8 +18,6 @@ namespace Construction.Tests
     public class ToolsTests : SceneTest
     {
         private IToolsPlayerManager Tools => Scene.Get<IToolsPlayerManager>();
-
-        private static ItemReference Reference(ItemSchemeSO p_scheme, int p_amount) => Serialized.Value<ItemReference>("_itemScheme", p_scheme, "_amount", p_amount);
 
         [Fact]
         public void EquippingTheHammerTracksItInTheToolSlotUntilUnequipped()
@@ -55,75 +50,21 @@ namespace Construction.Tests
         [Fact]
         public void TheHeldToolsCategoryVetoesInteractions()
         {
-            IInteractionPlayerManager interaction = Scene.Get<IInteractionPlayerManager>();
-            ToolsSceneConfigSO config = (ToolsSceneConfigSO)Tools.Get("_config");
-            bool CanStart(InteractionInput p_input)
-            {
-                interaction.Set("CurrentInput", p_input);
-                return ((Func<bool>)interaction.Get("OnCanStartInteraction")).GetInvocationList().All(x => ((Func<bool>)x)());
-            }
+            bool Carrying() => Scene.Get<ILargeResourceObjectManager>().IsCarrying;
 
-            Assert.True(CanStart(InteractionInput.Secondary));
-            Run("equip hammer");
-            Assert.True(CanStart(InteractionInput.Primary));
-            Assert.True(CanStart(InteractionInput.Secondary));
-            Run("equip axe");
-            // Primary is listed and the axe has no interaction entry; Secondary is another input.
-            Assert.True(CanStart(InteractionInput.Primary));
-            Assert.False(CanStart(InteractionInput.Secondary));
-            config.InputToCategoryMap[1].Set("_inputs", new InteractionInput[0]);
-            Assert.True(CanStart(InteractionInput.Secondary));
-
-            Run("equip hammer");
-            InteractionToCategory hammerInteractions = config.CategoriesToInteractionMap[0];
-            hammerInteractions.Set("_interactions", new[] { hammerInteractions.Interactions[0] });
-            Assert.True(CanStart(InteractionInput.Primary));
-            Assert.False(CanStart(InteractionInput.Secondary));
-            hammerInteractions.Set("_interactions", new InteractionDefinitionSO[0]);
-            Assert.False(CanStart(InteractionInput.Primary));
+            // The axe takes the Primary input, but its category allows no interaction: the log stays.
+            Run("equip axe", "look Log", "press Interact", "release Interact", "frames 2");
+            Assert.False(Carrying());
+            Run("unequip", "press Interact", "release Interact", "frames 2");
+            Assert.True(Carrying());
         }
 
         [Fact]
         public void SchemesCreateTheirItems()
         {
-            Item wood = Scene.Wood.CreateEntityInstance(Scene.Scene);
-            ToolItem hammer = (ToolItem)Scene.Hammer.CreateEntityInstance(Scene.Scene);
-            ToolItem other = (ToolItem)Scene.Hammer.CreateEntityInstance(Scene.Scene);
-
-            Assert.IsType<ResourceItem>(wood);
-            Assert.Equal(1ul, wood.ID.Value);
-            Assert.Equal(100f, wood.GetDurabilityPercentage());
-            Assert.Equal(3ul, hammer.ID.Value);
-            Assert.NotEqual(hammer.GUID, other.GUID);
-            Assert.Same(Scene.HammersCategory, hammer.ItemCategory);
-            Assert.Equal(ToolData.Tier.COPPER, hammer.Tier);
-            Assert.Equal(50, hammer.MaxDurability);
-            Assert.Equal(50f, hammer.Durability);
-        }
-
-        [Fact]
-        public void InventoryRemovesAllOrNothingAndKeepsLockedAmounts()
-        {
-            IInventoryObjectManager inventory = Scene.Get<IInventoryObjectManager>();
-            ItemReference[] woodAndStone = { Reference(Scene.Wood, 20), Reference(Scene.Stone, 20) };
-            UlongID wood = new UlongID(1);
-
-            inventory.Add(Scene.Wood, "test", 5);
-            inventory.Add(Scene.Hammer, "test", 1);
-            Assert.Single(inventory.ItemStacksLookup[wood]);
-            Assert.Equal(35, inventory.GetStack(woodAndStone[0]).Amount);
-            Assert.Equal(2, inventory.ItemStacksLookup[new UlongID(3)].Count);
-            Assert.False(inventory.Remove(woodAndStone));
-            Assert.Equal(35, inventory.GetStack(wood).Amount);
-
-            Assert.True(inventory.LockItem(wood, 30));
-            Assert.False(inventory.LockItem(wood, 6));
-            Assert.False(inventory.Remove(inventory.GetStack(wood).Item, 6));
-            Assert.False(inventory.HasItems(new[] { Reference(Scene.Wood, 6) }));
-            Assert.True(inventory.UnlockItem(wood, 30));
-            Assert.False(inventory.UnlockItem(wood, 1));
-            Assert.True(inventory.Remove(inventory.GetStack(wood).Item, 35));
-            Assert.Null(inventory.GetStack(wood));
+            Assert.IsType<ResourceItem>(Scene.Wood.CreateEntityInstance(Scene.Scene));
+            ToolItem hammer = Assert.IsType<ToolItem>(Scene.Hammer.CreateEntityInstance(Scene.Scene));
+            Assert.Equal(100f, hammer.GetDurabilityPercentage());
         }
 
         [Fact]

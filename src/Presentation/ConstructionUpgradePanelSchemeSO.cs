@@ -4,6 +4,9 @@ using UnityEngine.InputSystem;
 
 namespace ElleLia.VF.Construction.Presentation
 {
+    /// <summary>
+    /// Asset that creates the ConstructionUpgradePanelController and passes it the input that opens and closes it.
+    /// </summary>
     [CreateAssetMenu(menuName = "UI/Gameplay/Construction/Construction Upgrade Panel Scheme")]
     public class ConstructionUpgradePanelSchemeSO : PanelControllerSchemeSO
     {

@@ -28,8 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID() => _instanceId;
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -114,12 +112,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => _instanceId;
         public override string ToString() => $"{name} ({GetType().FullName})";
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        HideInHierarchy = 1
     }
 
     public class ScriptableObject : Object

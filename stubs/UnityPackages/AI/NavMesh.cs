@@ -4,7 +4,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public bool hit { get; set; }
     }
 
     public static class NavMesh
@@ -14,7 +13,7 @@ namespace UnityEngine.AI
         /// <summary>The stand-in's nav mesh covers everything, so the nearest point is the source itself.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, hit = true };
+            hit = new NavMeshHit { position = sourcePosition };
             return true;
         }
     }

@@ -6,8 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public delegate void UnityAction<T0>(T0 arg0);
-
     [Serializable]
     public class UnityEvent
     {
@@ -27,24 +25,6 @@ namespace UnityEngine.Events
             foreach (UnityAction listener in _listeners.ToArray())
             {
                 listener();
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0>
-    {
-        [NonSerialized] private List<UnityAction<T0>> _listeners;
-
-        public void Invoke(T0 arg0)
-        {
-            if (_listeners == null)
-            {
-                return;
-            }
-            foreach (UnityAction<T0> listener in _listeners.ToArray())
-            {
-                listener(arg0);
             }
         }
     }

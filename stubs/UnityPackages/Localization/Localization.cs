@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using TMPro;
-using UnityEngine.Events;
 using UnityEngine.Localization.Settings;
 
 namespace UnityEngine.Localization
@@ -104,20 +103,14 @@ namespace UnityEngine.Localization.Settings
 
 namespace UnityEngine.Localization.Components
 {
-    /// <summary>Writes its string into a TextMeshProUGUI on the same GameObject, if there is one, and raises OnUpdateString.</summary>
+    /// <summary>Writes its string into a TextMeshProUGUI on the same GameObject, if there is one.</summary>
     public class LocalizeStringEvent : MonoBehaviour
     {
         [SerializeField] private LocalizedString _stringReference = new LocalizedString();
-        [SerializeField] private UnityEvent<string> _onUpdateString = new UnityEvent<string>();
 
         public LocalizedString StringReference
         {
             get => _stringReference;
-        }
-
-        public UnityEvent<string> OnUpdateString
-        {
-            get => _onUpdateString ??= new UnityEvent<string>();
         }
 
         public void RefreshString()
@@ -132,7 +125,6 @@ namespace UnityEngine.Localization.Components
             {
                 text.text = value;
             }
-            OnUpdateString.Invoke(value);
         }
 
         private void OnEnable() => RefreshString();

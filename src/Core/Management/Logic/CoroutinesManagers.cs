@@ -25,7 +25,7 @@ namespace ElleLia.Core.Management.Logic
 
         protected CoroutinesManager(TContainer p_container) : base(p_container)
         {
-            GameObject runner = new GameObject("Coroutines") { hideFlags = HideFlags.HideInHierarchy };
+            GameObject runner = new GameObject("Coroutines");
             _runner = runner.AddComponent<CoroutineRunner>();
         }
 
