@@ -6,6 +6,8 @@ using ElleLia.VF.Construction.Logic;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Logic;
 using ElleLia.VF.Items.Inventory.Logic;
+using Example;
+using Unity.AI.Navigation;
 using UnityEngine;
 using Xunit;
 
@@ -102,6 +104,35 @@ namespace Construction.Tests
             Assert.Equal(("Lamp_Functional(Clone)", 1), (lamp.name, lamp.transform.GetSiblingIndex()));
             Assert.Same(lamp, house.Site.FunctionalObjects.Single().References.Object);
             Assert.True(lamp.GetComponentInChildren<Light>().enabled);
+        }
+
+        [Fact]
+        public void ADeliveryLargerThanTheNeedFillsTheElementToItsNeed()
+        {
+            IConstruction house = PlaceHouse();
+            ConstructionStageElement floor = house.Site.Stages[0].Elements[0];
+            IInventoryObjectManager inventory = Scene.Get<IInventoryObjectManager>();
+            Assert.True(floor.AddResource(inventory.GetStack(new UlongID(Scene.Wood.ElementID.Value)).Item, 10));
+            floor.AddResource(inventory.GetStack(new UlongID(Scene.Stone.ElementID.Value)).Item, 5);
+            Assert.Equal((4, 2), (Delivered(house, 0, 0, Scene.Wood), Delivered(house, 0, 0, Scene.Stone)));
+            Assert.True(floor.AreAllResourcesDelivered());
+        }
+
+        [Fact]
+        public void ABuiltConstructionSnapsTheLowerEndOfItsNavLinkToTheTerrain()
+        {
+            GameObject holder = new GameObject("Holder");
+            holder.SetActive(false);
+            GameObject campfire = Object.Instantiate(Scene.Campfire.Prefab, new Vector3(0, 0, -4), Quaternion.identity, holder.transform);
+            campfire.GetComponent<ConstructionObjectInstaller>().Set("_forceConstruct", true);
+            // The link falls from its start, 1 up, to its end, 0.5 up and 2 ahead.
+            GameObject link = campfire.Child("Link", new Vector3(0, 1, 0));
+            NavMeshLink navLink = link.Add<NavMeshLink>("_startPoint", Vector3.zero, "_endPoint", new Vector3(0, -0.5f, 2));
+            link.Add<LinkReference>();
+            holder.SetActive(true);
+            Frames(2);
+            Assert.True(navLink.enabled);
+            Assert.Equal(0f, link.transform.TransformPoint(navLink.endPoint).y, 3);
         }
 
         [Fact]

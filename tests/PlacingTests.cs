@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Management.Logic;
+using ElleLia.Core.UI.Logic;
+using ElleLia.Core.UI.Presentation;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Construction.Logic;
 using ElleLia.VF.Items.Data;
@@ -45,7 +47,9 @@ namespace Construction.Tests
         [Fact]
         public void StagedPlacementFollowsAimRotationAndScrollThenBecomesSiteCoveringTheBush()
         {
-            Run("equip hammer", "walk 0 6", "frames 80");
+            Run("equip hammer", "walk 0 6", "frames 80", "look -4 0 3");
+            // The preview starts at the player's heading.
+            float heading = Scene.Player.transform.eulerAngles.y;
             ConstructionObjectManager house = StartPlacing(Scene.House, "-4 0 3");
             Vector3 aimed = house.Transform.position;
             Run("look -4 0 5", "frames 2");
@@ -54,7 +58,7 @@ namespace Construction.Tests
             Assert.Equal("Visualizer_Green", house.VisualizerReferences.Mesh.sharedMaterials[0].name);
 
             Run("value ConstructionRotate 1", "frames 5", "value ConstructionRotate 0", "value MouseScroll 120", "frames 2");
-            Assert.InRange(house.Transform.eulerAngles.y, 15f, 25f);
+            Assert.InRange(house.Transform.eulerAngles.y, heading + 15f, heading + 25f);
             Assert.Equal(0.12f, house.Transform.position.y, 3);
             Place();
 
@@ -93,9 +97,12 @@ namespace Construction.Tests
             Assert.True(Player.InPlacingMode);
             Assert.Equal(1, Stack(Scene.Wood).Amount);
 
+            // Cancelled in the frame of a place input: the deferred placement finds no preview and does nothing.
+            Scene.Action("ConstructionPlace").HostPress();
             Run("press ConstructionCancel", "release ConstructionCancel");
             Assert.False(Player.InPlacingMode);
             Assert.True(campfire.GameObject == null);
+            Assert.DoesNotContain("Error:", Output.ToString());
         }
 
         [Fact]
@@ -131,6 +138,12 @@ namespace Construction.Tests
             Run("look 9 0 -8", "frames 2");
             Assert.Contains("Cannot build! Reason: IN_AREA", Output.ToString());
             Assert.Contains("[Screen] Outside_Area: Outside the construction area", Screen());
+            // Another panel hides the HUD for a while: shown again, it shows the warning again.
+            HUDPanelController hud = Scene.Scene.GetElement<IUiSceneManager>(true).GetPanel<HUDPanelController>();
+            hud.DeactivationLogic();
+            hud.ActivationLogic();
+            Frames(2);
+            Assert.Contains("[Screen] Outside_Area: Outside the construction area", Screen());
             Place();
             Assert.True(Player.InPlacingMode);
 
@@ -138,6 +151,33 @@ namespace Construction.Tests
             Assert.True(house.CanBePlaced);
             Assert.DoesNotContain("Outside_Area", Screen());
             Assert.Equal(ConstructionState.Built, campfire.State);
+        }
+
+        [Fact]
+        public void PreviewsStandOnUnevenAndRaisedTerrain()
+        {
+            // The terrain is raised by 1 and rises by 2 more from x = 0 to x = 3.125 (one heightmap cell).
+            Terrain terrain = UnityEngine.Object.FindObjectOfType<Terrain>();
+            terrain.transform.position += Vector3.up;
+            float[,] heights = new float[33, 33];
+            for (int z = 0; z < 33; z++)
+            {
+                for (int x = 17; x < 33; x++)
+                {
+                    heights[z, x] = 0.2f;
+                }
+            }
+            terrain.terrainData.Set("_heights", heights);
+
+            // The house's foundation (0.5 up, 0.5 down) spans the terrain from 1 to about 2.9: it stays where it was aimed.
+            ConstructionObjectManager house = StartPlacing(Scene.House, "0 0 -2");
+            Run("frames 5");
+            Assert.Equal(1f, house.Transform.position.y, 3);
+            Run("press ConstructionCancel", "release ConstructionCancel");
+
+            // An instant construction stands on the terrain's surface in the world.
+            ConstructionObjectManager campfire = StartPlacing(Scene.Campfire, "-3 0 -4");
+            Assert.Equal(1f, campfire.Transform.position.y, 3);
         }
 
         [Fact]

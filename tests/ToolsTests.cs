@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ElleLia.Core.Save.Logic;
 using ElleLia.Core.Statistics.Data;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Construction.Tools.Data;
@@ -89,6 +90,12 @@ namespace Construction.Tests
             Assert.Equal(63, hammer.MaxDurability);
             Assert.Equal(15f, hammer.StatModifiers[0].Modifiers[0].Value);
             Assert.Equal(10f, Scene.Hammer.EquippableData.StatModifiers[0].Modifiers[0].Value);
+            // Saved and loaded while sharpened, the tool keeps its sharpened efficiency.
+            RegisterController register = new RegisterController(new RegisterData(), null, new List<RegisterController>());
+            hammer.Save(register);
+            ToolItem loaded = (ToolItem)Scene.Hammer.CreateEntityInstance(Scene.Scene);
+            loaded.Load(register);
+            Assert.Equal(15f, loaded.StatModifiers[0].Modifiers[0].Value);
             hammer.RepairDurability(100);
             Assert.Equal(63f, hammer.Durability);
             hammer.TakeDurability(3);

@@ -223,9 +223,9 @@ namespace ElleLia.VF.Construction.Data
                     continue;
                 }
 
-                // The full amount is added without clamping, so a stack can exceed its
-                // requirement. AreAllResourcesDelivered then never becomes true for it, because it
-                // checks exact equality.
+                // Clamped to what is still needed, so a stack never exceeds its requirement and
+                // AreAllResourcesDelivered, which checks exact equality, can pass.
+                p_amount = Math.Min(p_amount, _neededResources[i].Amount - _deliveredResources[i].Amount);
                 _deliveredResources[i].Amount += p_amount;
                 _deliveredResourcesOverallAmount += p_amount;
                 OnResourcesAdded?.Invoke(p_resource, p_amount);
@@ -264,12 +264,12 @@ namespace ElleLia.VF.Construction.Data
         }
 
         /// <summary>
-        /// Only item stacks are cleared; delivered large resources keep their amounts while the
-        /// overall counter resets to zero.
+        /// Only item stacks are cleared; delivered large resources keep their amounts, and the
+        /// overall counter keeps counting them.
         /// </summary>
         public void ResetResources()
         {
-            _deliveredResourcesOverallAmount = 0;
+            _deliveredResourcesOverallAmount = _deliveredLargeResources.Sum(x => x.Amount);
             for (int i = 0; i < _deliveredResources.Length; i++) _deliveredResources[i].Amount = 0;
             OnResourcesUpdate?.Invoke(StageIndex, Index);
         }
@@ -295,7 +295,7 @@ namespace ElleLia.VF.Construction.Data
         }
 
         /// <summary>
-        /// Needs exact equality per entry, so overfilled stacks count as not delivered.
+        /// Needs exact equality per entry; AddResource never overfills a stack.
         /// </summary>
         public bool AreAllResourcesDelivered()
         {

@@ -13,6 +13,6 @@ namespace ElleLia.VF.Construction.Data
         /// For example, an asset named "Wall_ConstructionType" yields "Wall".
         /// </summary>
         public override string ElementName =>
-            TextUtility.RemoveWhitespaces(name).Replace("Construction", "").Replace("Type", "").Replace("_", " ");
+            TextUtility.RemoveWhitespaces(name).Replace("Construction", "").Replace("Type", "").Replace("_", " ").Trim();
     }
 }

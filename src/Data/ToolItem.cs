@@ -239,7 +239,7 @@ namespace ElleLia.VF.Construction.Data
         #endregion
 
         /// <summary>
-        /// Keys 0 to 5 must match OnLoad; changing a key breaks existing saves.
+        /// Keys 0 to 6 must match OnLoad; changing a key breaks existing saves.
         /// </summary>
         protected override void OnSave(ISaveRegisterController p_register)
         {
@@ -251,11 +251,12 @@ namespace ElleLia.VF.Construction.Data
             p_register.SetValue(3u, MaxDurability, true);
             p_register.SetValue(4u, Durability, true);
             p_register.SetValue(5u, IsSharpened, true);
+            p_register.SetValue(6u, GetEfficiencyModifier()?.Value ?? 0f, true);
         }
 
         /// <summary>
-        /// Restores state directly without reapplying bonuses, since the saved efficiency and max
-        /// already include them.
+        /// Restores state directly without reapplying bonuses: the saved max and, while sharpened,
+        /// the saved efficiency modifier value already include them.
         /// </summary>
         protected override void OnLoad(ILoadRegisterController p_register)
         {
@@ -267,6 +268,12 @@ namespace ElleLia.VF.Construction.Data
             MaxDurability = p_register.GetValue<ushort>(3u, true);
             Durability = p_register.GetValue<float>(4u, true);
             IsSharpened = p_register.GetValue<bool>(5u, true);
+
+            var efficiencyModifier = GetEfficiencyModifier();
+            if (IsSharpened && efficiencyModifier != null)
+            {
+                efficiencyModifier.Value = p_register.GetValue<float>(6u, true);
+            }
         }
 
         UlongID IDurableItem.ID => ID;

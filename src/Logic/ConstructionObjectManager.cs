@@ -197,6 +197,7 @@ namespace ElleLia.VF.Construction.Logic
                 _terrainManager.RestorePublisherOriginalDetails(this);
 
             _constructionSceneManager.RemoveConstruction(this);
+            _constructionSceneManager.OnChangedLockedBlueprints -= AutoPlaceConstruction;
 
             // Controllers
             _foundationController.Dispose();
@@ -411,9 +412,8 @@ namespace ElleLia.VF.Construction.Logic
             
             SetState(ConstructionState.Visualizer);
             SetState(ConstructionState.Site);
-            // Requires a site, so auto placement works only for blueprints that are not
-            // InstantConstruction.
-            Site.SetupSite();
+            // Instant constructions have no site to set up.
+            Site?.SetupSite();
         }
 
         //

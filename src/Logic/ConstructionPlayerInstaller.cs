@@ -21,7 +21,8 @@ namespace ElleLia.VF.Construction.Logic
         private void OnDrawGizmos()
         {
             Gizmos.color = Color.green;
-            // Camera.main must exist here, or drawing throws.
+            // Nothing is drawn without a main camera.
+            if (Camera.main == null) return;
             Gizmos.DrawRay(Camera.main.transform.position, Camera.main.transform.forward * _config.PlaceBuildingRaycastDistance);
         }
     }

@@ -177,10 +177,8 @@ namespace ElleLia.VF.Construction.Logic
             SetupVisualization();
 
             OnBeginPlacing?.Invoke();
-            // This stores the y component of the rotation quaternion, not an angle in degrees. It
-            // lies in [-1, 1], so the preview starts near zero degrees rather than at the player's
-            // heading.
-            _currentConstructionRot = base.Container.GameObject.transform.rotation.y;
+            // The preview starts at the player's heading, in degrees.
+            _currentConstructionRot = base.Container.GameObject.transform.eulerAngles.y;
 
             // Placing always switches to construct mode, even if the hammer is not held.
             ChangeConstructMode(PlayerConstructionMode.CONSTRUCT);
@@ -440,14 +438,14 @@ namespace ElleLia.VF.Construction.Logic
         /// </summary>
         private void PlaceConstruction()
         {
-            if (_placingConstruction.Blueprint.InstantConstruction &&
+            if (_placingConstruction != null && _placingConstruction.Blueprint.InstantConstruction &&
                 !_placingConstruction.PassedBuildConditions.HasFlag(ConstructionBuildCondition.HAS_MATERIALS))
             {
                 _notifications.Print(new WarningNotification($"missing_materials", "UI"));
             }
 
-            // The placing checks come after the warning, so a repeated input after exit does
-            // nothing beyond that warning.
+            // The placing checks come after the warning; a repeated input after exit, with no
+            // preview left, does nothing.
             if (!InPlacingMode || !_placingConstruction.CanBePlaced) { return; }
 
             if (_placingConstruction.Blueprint.InstantConstruction)
@@ -462,6 +460,9 @@ namespace ElleLia.VF.Construction.Logic
                     _placingConstruction.SetState(ConstructionState.Site);
                     _placingConstruction.SetState(ConstructionState.Built);
                 }
+                // Without the requirements the preview stays and placing goes on.
+                else
+                { return; }
             }
             else
             {

@@ -150,7 +150,9 @@ namespace ElleLia.VF.Construction.Logic {
                 foreach(var element in Stages[p_stageIndex].Elements) element.ConstructElement();
             };
 
-            SetupSite();
+            // A site already set up builds its current stage instead of setting it up again.
+            if(_isSetup) foreach(var element in Stages[_currentStageIndex].Elements) element.ConstructElement();
+            else SetupSite();
         }
 
         public void SetSiteVisibility(bool p_show) {

@@ -27,6 +27,10 @@ namespace ElleLia.VF.Construction.Logic
 
         [CanBeNull] private readonly ConstructionSite _siteManager;
         private DeconstructionInteraction _interaction;
+        /// <summary>
+        /// Hooks the player once it is set; kept so Dispose can unsubscribe it.
+        /// </summary>
+        private Action _setPlayerHandler;
 
         /// <summary>
         /// Every object whose layer was changed, with its previous layer, so RestoreLayers can undo
@@ -64,7 +68,7 @@ namespace ElleLia.VF.Construction.Logic
                 PlayerChangeConstructModeHandler();
                 return;
             }
-            _container.Scene.Project.OnSetPlayer += () =>
+            _container.Scene.Project.OnSetPlayer += _setPlayerHandler = () =>
             {
                 var playerContainer = (ObjectContainer)_container.Scene.Project.Player;
                 playerContainer.OnInitializedElement += () =>
@@ -83,6 +87,7 @@ namespace ElleLia.VF.Construction.Logic
         }
         public void Dispose()
         {
+            _container.Scene.Project.OnSetPlayer -= _setPlayerHandler;
             if (_constructionPlayerManager != null)
             { _constructionPlayerManager.OnModeChange -= PlayerChangeConstructModeHandler; }
         }
@@ -305,9 +310,11 @@ namespace ElleLia.VF.Construction.Logic
                     if (meshRenderer.materials[i] != meshRenderer.sharedMaterials[i])
                     {
                         Object.Destroy(meshRenderer.materials[i]);
-                        meshRenderer.materials[i] = meshRenderer.sharedMaterials[i];
+                        materials[i] = meshRenderer.sharedMaterials[i];
                     }
                 }
+                // .materials gives a copy, so the changed slots are written back.
+                meshRenderer.materials = materials;
             }
 
             var skinnedMeshes = _container.GameObject.GetComponentsInChildren<SkinnedMeshRenderer>();
@@ -323,9 +330,11 @@ namespace ElleLia.VF.Construction.Logic
                     if (skinedMeshRenderer.materials[i] != skinedMeshRenderer.sharedMaterials[i])
                     {
                         Object.Destroy(skinedMeshRenderer.materials[i]);
-                        skinedMeshRenderer.materials[i] = skinedMeshRenderer.sharedMaterials[i];
+                        materials[i] = skinedMeshRenderer.sharedMaterials[i];
                     }
                 }
+                // .materials gives a copy, so the changed slots are written back.
+                skinedMeshRenderer.materials = materials;
             }
         }
         #endregion

@@ -135,10 +135,11 @@ namespace ElleLia.VF.Construction.Logic
                 }
                 var start = linkReference.transform.TransformPoint(navLink.startPoint);
                 var end = linkReference.transform.TransformPoint(navLink.endPoint);
-                var direction = start - end;
-                // Casts from the end toward the start through any distance and checks the terrain
-                // layer only; on a miss the link endpoints are left as they are.
-                if (Physics.Raycast(end, direction.normalized, out var hit, Mathf.Infinity, LayerMask.GetMask("Terrain")))
+                var origin = bottom ? start : end;
+                var direction = (bottom ? end : start) - origin;
+                // Casts from the higher end toward the lower one through any distance and checks
+                // the terrain layer only; on a miss the link endpoints are left as they are.
+                if (Physics.Raycast(origin, direction.normalized, out var hit, Mathf.Infinity, LayerMask.GetMask("Terrain")))
                 {
                     if (NavMesh.SamplePosition(hit.point, out NavMeshHit navHit, 2, NavMesh.AllAreas))
                     {
@@ -164,7 +165,8 @@ namespace ElleLia.VF.Construction.Logic
         private void AlignToTerrain()
         {
             var tempPos = _container.GameObject.transform.position;
-            var height = _terrainSceneManager.MainTerrain.SampleHeight(tempPos);
+            // SampleHeight is relative to the terrain, so the terrain's world y is added.
+            var height = _terrainSceneManager.MainTerrain.SampleHeight(tempPos) + _terrainSceneManager.MainTerrain.transform.position.y;
             _container.GameObject.transform.position = new Vector3(tempPos.x, height, tempPos.z);
             if (Physics.Raycast(_container.GameObject.transform.position + Vector3.up * 2, Vector3.down,
                     out var hit, 5f, LayerMask.GetMask("Terrain")))
@@ -189,8 +191,8 @@ namespace ElleLia.VF.Construction.Logic
         private void CalculateAndApplyOffset()
         {
             var data = GetMaxMinTerrainHeight(_foundationReferences);
-            var maxHeight = data.x;
-            var minHeight = data.y;
+            var minHeight = data.x;
+            var maxHeight = data.y;
 
             var topHeight = _foundationReferences.GetTopHeight();
             topHeight += _offsetY;

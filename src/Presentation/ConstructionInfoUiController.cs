@@ -113,8 +113,9 @@ namespace ElleLia.VF.Construction.Presentation
             _constructionPlayerManager.OnFinishPlacing -= FinishPlacingHandler;
             _constructionPlayerManager.OnFinishPlacing += FinishPlacingHandler;
             // The placing state is taken from the manager, so a placement begun while the panel
-            // was inactive is still picked up.
+            // was inactive is still picked up, and its warning is set afresh on the next tick.
             _inPlacingMode = _constructionPlayerManager.InPlacingMode;
+            _firstTick = true;
             
             // This is null-checked because ActivationLogic may run before OnStart has resolved the
             // references.

@@ -49,6 +49,7 @@ namespace ElleLia.VF.Construction.Presentation
 		public override void OnDispose()
 		{
 			_saveSceneManager.UnsubscribeRegister(_saveRef, Save, Load);
+			_playerMovement.CanRotateCamera -= CanRotateCamera;
 			OnGetConstructionGroup = null;
 			OnOpened = null;
 		}
@@ -344,12 +345,12 @@ namespace ElleLia.VF.Construction.Presentation
 				_poolableElements[l_pointer].LayoutElement.gameObject.SetActive(true);
 				_poolableElements[l_pointer].Background.transform.localScale = Vector3.one;
 				_poolableElements[l_pointer].Background.transform.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-				_poolableElements[l_pointer].Icon.enabled = true;
+				if (_poolableElements[l_pointer].Icon != null) _poolableElements[l_pointer].Icon.enabled = true;
 				_poolableElements[l_pointer].LockIcon.enabled = false;
 
 				if (IsElementAvailable(l_availableList[l_pointer]) == false || IsElementBlocked(l_availableList[l_pointer]))
 				{
-					_poolableElements[l_pointer].Icon.enabled = false;
+					if (_poolableElements[l_pointer].Icon != null) _poolableElements[l_pointer].Icon.enabled = false;
 					_poolableElements[l_pointer].LockIcon.enabled = true;
 				}
 

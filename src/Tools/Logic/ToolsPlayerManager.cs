@@ -128,13 +128,12 @@ namespace ElleLia.VF.Construction.Tools.Logic
         }
 
         /// <summary>
-        /// Only ToolItems are tracked; an empty slot or another item type leaves the entry
-        /// untouched. Equipping into a slot not in the config adds a new key, which shifts nothing
-        /// before it.
+        /// Only ToolItems in configured slots are tracked; an empty slot, another item type or a
+        /// slot not in the config leaves the entries untouched.
         /// </summary>
         private void EquipHandler(EquipmentSlot p_slot)
         {
-            if (p_slot.ItemStack?.Item is not ToolItem tool) return;
+            if (p_slot.ItemStack?.Item is not ToolItem tool || !_hashTools.ContainsKey(p_slot.Definition)) return;
             
             _hashTools[p_slot.Definition] = tool;
         }
@@ -144,7 +143,7 @@ namespace ElleLia.VF.Construction.Tools.Logic
         /// </summary>
         private void UnequipHandler(EquipmentSlot p_slot)
         {
-            if (p_slot.ItemStack == null || p_slot.ItemStack.Item is not ToolItem) return;
+            if (p_slot.ItemStack == null || p_slot.ItemStack.Item is not ToolItem || !_hashTools.ContainsKey(p_slot.Definition)) return;
             
             _hashTools[p_slot.Definition] = null;
         }
