@@ -14,7 +14,7 @@ using Xunit;
 namespace Construction.Tests
 {
     /// <summary>
-    /// Jobs 5, 6 and 7: hammer hits build the house's elements, the element panel, module changes.
+    /// Hammer hits build the house's elements, the element panel, module changes.
     /// </summary>
     public class BuildingTests : SceneTest
     {

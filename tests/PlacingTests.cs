@@ -16,7 +16,7 @@ using Xunit;
 namespace Construction.Tests
 {
     /// <summary>
-    /// Placing (job 3), construct modes (job 4) and the rotate, toggle-mode and hammer radial notes (job 13), entered as
+    /// Placing, construct modes and the rotate, toggle-mode and hammer radial notes, entered as
     /// the radial menu enters them: through IConstructionPlayerManager.EnterPlacingMode.
     /// </summary>
     public class PlacingTests : SceneTest
