@@ -97,11 +97,11 @@ namespace ElleLia.VF.Construction.Data
         /// </summary>
         public int GetItemsPerHammerHit(ToolData.Tier p_hammerTier)
         {
-            foreach (HammerTiersInfluence p in _hammerTiersInfluences)
+            foreach (HammerTiersInfluence influence in _hammerTiersInfluences)
             {
-                if (p.Tier == p_hammerTier)
+                if (influence.Tier == p_hammerTier)
                 {
-                    return p.ItemsPerHit;
+                    return influence.ItemsPerHit;
                 }
             }
 

@@ -58,7 +58,7 @@ namespace ElleLia.VF.Construction.Data
         /// Fraction of all needed units delivered, items and large resources together. If nothing
         /// is needed, the division is by zero.
         /// </summary>
-        public float Progress => (float)_deliveredResourcesOverallAmount / (float)_neededResourcesOverallAmount;
+        public float Progress => (float)_deliveredResourcesOverallAmount / _neededResourcesOverallAmount;
 
         public bool IsConstructed { get; private set; }
         public bool IsAvailable { get; private set; }
@@ -332,7 +332,7 @@ namespace ElleLia.VF.Construction.Data
             }
 
             var itemDatabase = p_container.Scene.Project.Databases.GetDatabasesOfType<ItemsDatabaseSO>(true)[0];
-            var loadConfig = ((IContainer<IContainerElement<IProjectContainer>>)p_container.Scene.Project)
+            var loadConfig = p_container.Scene.Project
                 .GetElement<ElleLia.VF.Save.Logic.ISaveProjectManager>(true).SaveElementsDatabase
                 .GuidToRegister[new System.Guid("451e793c-5952-4aeb-a1de-0c97e9f911ef")];
 

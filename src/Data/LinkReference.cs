@@ -27,13 +27,13 @@ namespace ElleLia.VF.Construction.Data
             var end = transform.TransformPoint(NavMeshLink.endPoint);
 
             int i;
-            float resolution;
+            float factor;
 
             for (i = 0; i < _resolution; i++)
             {
-                resolution = (float)i * _offset / _resolution;
+                factor = i * _offset / _resolution;
 
-                points[i] = Vector3.Lerp(start, end, resolution);
+                points[i] = Vector3.Lerp(start, end, factor);
             }
 
             return points;
@@ -57,14 +57,14 @@ namespace ElleLia.VF.Construction.Data
             var start = new Vector3(link.startPoint.x, 0, link.startPoint.z);
             var end = new Vector3(link.endPoint.x, 0, link.endPoint.z);
 
-            var distance = Vector3.Distance(start, end) / p_originFlatDistance;
+            var ratio = Vector3.Distance(start, end) / p_originFlatDistance;
 
             foreach (NavMeshObstacle obstacle in _obstacles)
             {
                 Vector3 scale = obstacle.size;
                 Vector3 center = obstacle.center;
 
-                float z = scale.z * distance;
+                float z = scale.z * ratio;
                 float modifiedZ = scale.z - z;
                 scale.z = z;
 

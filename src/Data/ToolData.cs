@@ -83,9 +83,7 @@ namespace ElleLia.VF.Construction.Data
         /// </summary>
         public GameObject GetPrefab(Gender p_gender, bool p_forPlayer)
         {
-            GameObject prefab = _equippableData.GetPrefab(p_gender, p_forPlayer);
-
-            return prefab;
+            return _equippableData.GetPrefab(p_gender, p_forPlayer);
         }
 
         #endregion

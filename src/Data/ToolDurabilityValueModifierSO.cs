@@ -43,16 +43,12 @@ namespace ElleLia.VF.Construction.Data
         public float GetModifier(float p_durability)
         {
             float durabilityValue = Mathf.Pow(p_durability * _valuePerDurability, _power);
-            float modifier = (p_durability + durabilityValue) / p_durability;
-
-            return modifier;
+            return (p_durability + durabilityValue) / p_durability;
         }
 
         private float GetModifiedValue(float p_durability, float p_itemValue)
         {
-            float modifier = GetModifier(p_durability);
-
-            return Mathf.Round(p_itemValue * modifier);
+            return Mathf.Round(p_itemValue * GetModifier(p_durability));
         }
 
         public override bool IsValid => true;
