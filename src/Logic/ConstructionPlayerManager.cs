@@ -337,9 +337,9 @@ namespace ElleLia.VF.Construction.Logic
 
             // This is the preview's offset from its own chosen snap group; it is re-applied at the
             // other piece's snap group.
-            Vector3 relativeRotation = _placingConstruction.Transform.position - placingConstructionSnapGroup.Transform.position;
+            Vector3 positionOffset = _placingConstruction.Transform.position - placingConstructionSnapGroup.Transform.position;
             
-            _placingConstruction.Transform.SetPositionAndRotation(closestConstructionSnapGroup.Transform.position + relativeRotation, target.rotation);
+            _placingConstruction.Transform.SetPositionAndRotation(closestConstructionSnapGroup.Transform.position + positionOffset, target.rotation);
             
             return false;
         }

@@ -335,12 +335,12 @@ namespace ElleLia.VF.Construction.Logic {
         }
 
         private void ConstructionElementResourcesUpdateHandler(int p_stageIndex, int p_elementIndex) {
-            foreach(var mr in _references.StagesRefs[p_stageIndex].ElementsRefs[p_elementIndex].Refs) {
-                for(var index = 0; index < mr.Mesh.materials.Length; index++) {
+            foreach(var elementReference in _references.StagesRefs[p_stageIndex].ElementsRefs[p_elementIndex].Refs) {
+                for(var index = 0; index < elementReference.Mesh.materials.Length; index++) {
                     var element = Stages[p_stageIndex].Elements[p_elementIndex];
                     // Feeds the element's progress into each material's _BuildingProgress shader
                     // value.
-                    mr.Mesh.materials[index].SetFloat("_BuildingProgress", element.Progress);
+                    elementReference.Mesh.materials[index].SetFloat("_BuildingProgress", element.Progress);
                 }
             }
 
@@ -547,10 +547,9 @@ namespace ElleLia.VF.Construction.Logic {
 
             var interactables = new List<IInteractableObjectManager>();
             for(var index = 0; index < objContainers.Length; index++) {
-                var managersToAdd = objContainers[index].GetElement<IInteractableObjectManager>();
-                var hasManager = managersToAdd is not null;
+                var interactableManager = objContainers[index].GetElement<IInteractableObjectManager>();
 
-                if(hasManager) interactables.Add(managersToAdd);
+                if(interactableManager is not null) interactables.Add(interactableManager);
             }
 
             functionalObject.Savable = saveComponent;
@@ -809,13 +808,13 @@ namespace ElleLia.VF.Construction.Logic {
             // Returns true only when the carried type is both needed and delivered at the same
             // index and the delivered amount is still below the needed amount.
             for(var j = 0; j < p_element.DeliveredLargeResources.Length; j++) {
-                var deliveredLargeResource = p_element.NeededLargeResources[j];
+                var neededLargeResource = p_element.NeededLargeResources[j];
+                if(neededLargeResource.ID != p_resourceType.ElementID) continue;
+
+                var deliveredLargeResource = p_element.DeliveredLargeResources[j];
                 if(deliveredLargeResource.ID != p_resourceType.ElementID) continue;
 
-                var recievedLargeResource = p_element.DeliveredLargeResources[j];
-                if(recievedLargeResource.ID != p_resourceType.ElementID) continue;
-
-                if(recievedLargeResource.Amount < deliveredLargeResource.Amount) return true;
+                if(deliveredLargeResource.Amount < neededLargeResource.Amount) return true;
             }
 
             return false;
@@ -897,9 +896,9 @@ namespace ElleLia.VF.Construction.Logic {
                 var needed = p_element.NeededResources[resourceIndex].Amount;
                 var delivered = p_element.DeliveredResources[resourceIndex].Amount;
 
-                var resourcePerHit = needed - delivered;
+                var stillNeeded = needed - delivered;
 
-                if(resourcePerHit <= 0) continue;
+                if(stillNeeded <= 0) continue;
 
                 var inventoryStack = p_invManager.GetStack(p_element.NeededResources[resourceIndex].Item.ID);
 
@@ -909,7 +908,7 @@ namespace ElleLia.VF.Construction.Logic {
 
                 var toolItemsPerHit = _sceneConfig.GetItemsPerHammerHit(p_tool.Tier);
 
-                p_resourceAmount = Math.Min(Math.Min(inventoryStack.Amount, toolItemsPerHit), resourcePerHit);
+                p_resourceAmount = Math.Min(Math.Min(inventoryStack.Amount, toolItemsPerHit), stillNeeded);
                 p_firstPossibleItem = inventoryStack.Item;
 
                 // The amount is locked so it cannot be spent elsewhere before the hit lands. The

@@ -10,10 +10,7 @@ namespace ElleLia.VF.Construction.Logic
     [CreateAssetMenu(menuName = "Configs/Tutorial/Rotate Construction Tutorial Note", fileName = "Rotate_Construction_Tutorial_Note")]
     public class RotateConstructionTutorialNoteSO : TutorialNoteSO
     {
-        /// <summary>
-        /// The name says large resource, but this holds the construction manager.
-        /// </summary>
-        private ConstructionPlayerManager _largeResourcePlayerManager;
+        private ConstructionPlayerManager _constructionPlayerManager;
 
         /// <summary>
         /// The hint closes as soon as the player rotates or finishes placing.
@@ -21,17 +18,17 @@ namespace ElleLia.VF.Construction.Logic
         public override void Activate(IObjectContainer p_playerContainer)
         {
             base.Activate(p_playerContainer);
-            _largeResourcePlayerManager = p_playerContainer.GetElement<ConstructionPlayerManager>(true);
+            _constructionPlayerManager = p_playerContainer.GetElement<ConstructionPlayerManager>(true);
 
-            _largeResourcePlayerManager.OnRotateConstruction += CloseNote;
-            _largeResourcePlayerManager.OnFinishPlacing += CloseNote;
+            _constructionPlayerManager.OnRotateConstruction += CloseNote;
+            _constructionPlayerManager.OnFinishPlacing += CloseNote;
         }
 
         public override void Deactivate(IObjectContainer p_playerContainer)
         {
             base.Deactivate(p_playerContainer);
-            _largeResourcePlayerManager.OnRotateConstruction -= CloseNote;
-            _largeResourcePlayerManager.OnFinishPlacing -= CloseNote;
+            _constructionPlayerManager.OnRotateConstruction -= CloseNote;
+            _constructionPlayerManager.OnFinishPlacing -= CloseNote;
         }
 
         private void CloseNote()
