@@ -240,8 +240,7 @@ namespace ElleLia.VF.Construction.Presentation
                 refs.gameObject.SetActive(i <= childActiveCount - 1);
                 if (refs.gameObject.activeSelf)
                 {
-                    ItemSchemeSO itemRef = p_itemSchemes[refIndex];
-                    refs.Setup(itemRef);
+                    refs.Setup(p_itemSchemes[refIndex]);
                     refIndex++;
                 }
             }

@@ -240,16 +240,16 @@ namespace ElleLia.VF.Construction.Presentation
 
 		private void MarkUiElementImage()
 		{
-			IConstructionUIElement[] l_availableList = _currentRadialGroup.Elements;
-			float l_step = 360f / l_availableList.Length;
+			IConstructionUIElement[] l_elements = _currentRadialGroup.Elements;
+			float l_step = 360f / l_elements.Length;
 			float l_offset = l_step / 2f;
 			// Maps the pointer angle to a slice of 360/N degrees, measured from straight down and
 			// shifted half a slice. With 4 elements the step is 90 and the offset 45; the +360 and
 			// modulo keep the value in 0..360 before dividing, and the clamp guards the top edge.
-			int l_index = (int)Mathf.Clamp((_angle - MathUtils.GetAngleFromVectorFloat(Vector3.down) - l_offset + 360f) % 360f / l_step, 0, l_availableList.Length - 1);
+			int l_index = (int)Mathf.Clamp((_angle - MathUtils.GetAngleFromVectorFloat(Vector3.down) - l_offset + 360f) % 360f / l_step, 0, l_elements.Length - 1);
 			// Reverses the slice order so the index runs the other way round the circle: with 4
 			// elements, raw 0 becomes 3 and raw 3 becomes 0.
-			l_index = Mathf.Abs(l_index - l_availableList.Length + 1);
+			l_index = Mathf.Abs(l_index - l_elements.Length + 1);
 			// Returning here when the slice is unchanged keeps the hover sound and the tweens from
 			// firing every frame.
 			if (_radialElementIndex == l_index) return;
@@ -263,7 +263,7 @@ namespace ElleLia.VF.Construction.Presentation
 				// The sprite is looked up by element count, so each group size needs an entry in
 				// RadialGreyElementSprites and RadialElementSprites.
 				_poolableElements[_radialElementIndex].Background.sprite =
-				_uiData.RadialGreyElementSprites.FirstOrDefault(x => x.Fraction == l_availableList.Length).Background;
+				_uiData.RadialGreyElementSprites.FirstOrDefault(x => x.Fraction == l_elements.Length).Background;
 				_poolableElements[_radialElementIndex].Background.transform.DOScale(1, _uiData.RadialIconAnimTime);
 				_poolableElements[_radialElementIndex].Background.transform.DOLocalMoveY(0, _uiData.RadialIconAnimTime);
 			}
@@ -271,11 +271,11 @@ namespace ElleLia.VF.Construction.Presentation
 			_radialElementIndex = l_index;
 
 			_poolableElements[_radialElementIndex].Background.sprite =
-				_uiData.RadialElementSprites.FirstOrDefault(x => x.Fraction == l_availableList.Length).Background;
-			_poolableElements[_radialElementIndex].Background.transform.DOScale((_uiData.RadialIconScaleX), _uiData.RadialIconAnimTime);
+				_uiData.RadialElementSprites.FirstOrDefault(x => x.Fraction == l_elements.Length).Background;
+			_poolableElements[_radialElementIndex].Background.transform.DOScale(_uiData.RadialIconScaleX, _uiData.RadialIconAnimTime);
 			_poolableElements[_radialElementIndex].Background.transform.DOLocalMoveY(_uiData.RadialIconSelectionY, _uiData.RadialIconAnimTime);
 
-			IConstructionUIElement l_UIElement = l_availableList[_radialElementIndex];
+			IConstructionUIElement l_UIElement = l_elements[_radialElementIndex];
 			_sectionName.text = l_UIElement.Name;
 			_descriptionText.transform.gameObject.SetActive(false);
 			_descriptionTitle.transform.gameObject.SetActive(false);
@@ -305,7 +305,7 @@ namespace ElleLia.VF.Construction.Presentation
 				return;
 			}
 
-			if (IsElementAvailable(l_availableList[_radialElementIndex]) == false)
+			if (IsElementAvailable(l_elements[_radialElementIndex]) == false)
 			{
 				_descriptionText.transform.gameObject.SetActive(true);
 				_descriptionText.SetText(_uiData.BlockedbyTechText.GetLocalizedString());
@@ -335,12 +335,12 @@ namespace ElleLia.VF.Construction.Presentation
 		private void SetPool()
 		{
 			if (_currentRadialGroup == null) return;
-			IConstructionUIElement[] l_availableList = _currentRadialGroup.Elements;
-			RadialElementSprite l_sprite = _uiData.RadialGreyElementSprites.FirstOrDefault(x => x.Fraction == l_availableList.Length);
+			IConstructionUIElement[] l_elements = _currentRadialGroup.Elements;
+			RadialElementSprite l_sprite = _uiData.RadialGreyElementSprites.FirstOrDefault(x => x.Fraction == l_elements.Length);
 			int l_pointer = 0;
 			// Elements beyond the pool size get no slot; the unused slots are hidden by the second
 			// loop.
-			for (; l_pointer < Mathf.Min(l_availableList.Length, _poolableElements.Length); l_pointer++)
+			for (; l_pointer < Mathf.Min(l_elements.Length, _poolableElements.Length); l_pointer++)
 			{
 				_poolableElements[l_pointer].LayoutElement.gameObject.SetActive(true);
 				_poolableElements[l_pointer].Background.transform.localScale = Vector3.one;
@@ -348,7 +348,7 @@ namespace ElleLia.VF.Construction.Presentation
 				if (_poolableElements[l_pointer].Icon != null) _poolableElements[l_pointer].Icon.enabled = true;
 				_poolableElements[l_pointer].LockIcon.enabled = false;
 
-				if (IsElementAvailable(l_availableList[l_pointer]) == false || IsElementBlocked(l_availableList[l_pointer]))
+				if (IsElementAvailable(l_elements[l_pointer]) == false || IsElementBlocked(l_elements[l_pointer]))
 				{
 					if (_poolableElements[l_pointer].Icon != null) _poolableElements[l_pointer].Icon.enabled = false;
 					_poolableElements[l_pointer].LockIcon.enabled = true;
@@ -356,13 +356,13 @@ namespace ElleLia.VF.Construction.Presentation
 
 				if (_poolableElements[l_pointer].Icon != null)
 				{
-					_poolableElements[l_pointer].Icon.sprite = l_availableList[l_pointer].Icon;
+					_poolableElements[l_pointer].Icon.sprite = l_elements[l_pointer].Icon;
 					_poolableElements[l_pointer].Background.sprite = l_sprite.Background;
 					_poolableElements[l_pointer].Background.SetNativeSize();
 				}
 				else
 				{
-					_poolableElements[l_pointer].Background.sprite = l_availableList[l_pointer].Icon;
+					_poolableElements[l_pointer].Background.sprite = l_elements[l_pointer].Icon;
 				}
 			}
 

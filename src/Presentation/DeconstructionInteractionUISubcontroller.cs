@@ -120,8 +120,7 @@ namespace ElleLia.VF.Construction.Presentation
             }
             else if(result is UnavailableDeconstructionByGameProgress)
             {
-                var text = this._constructionSceneManager.Config.DeconstructionUnavailableByGameProgress.GetLocalizedString();
-                this._unavailableReason.SetText(text);
+                this._unavailableReason.SetText(this._constructionSceneManager.Config.DeconstructionUnavailableByGameProgress.GetLocalizedString());
             }
         }
 

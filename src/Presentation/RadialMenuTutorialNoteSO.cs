@@ -20,8 +20,7 @@ namespace ElleLia.VF.Construction.Presentation
         {
             base.Activate(p_playerContainer);
 
-            IUiSceneManager uiSceneManager = (IUiSceneManager)p_playerContainer.Scene.GetElement<IUiSceneManager>(true);
-            this._constructionPanel = uiSceneManager.GetPanel<ConstructionUIController>();
+            this._constructionPanel = p_playerContainer.Scene.GetElement<IUiSceneManager>(true).GetPanel<ConstructionUIController>();
             this._constructionPanel.OnOpened += OpenedHandler;
         }
 
