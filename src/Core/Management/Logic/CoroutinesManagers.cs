@@ -25,8 +25,7 @@ namespace ElleLia.Core.Management.Logic
 
         protected CoroutinesManager(TContainer p_container) : base(p_container)
         {
-            GameObject runner = new GameObject("Coroutines");
-            _runner = runner.AddComponent<CoroutineRunner>();
+            _runner = new GameObject("Coroutines").AddComponent<CoroutineRunner>();
         }
 
         protected GameObject RunnerObject => _runner.gameObject;

@@ -16,7 +16,7 @@ namespace ElleLia.VF.Interaction.Presentation
         private readonly UiElement[] _panels;
         private readonly IInteractionSubcontroller[] _subcontrollers;
         private readonly HashSet<IInteractionSubcontroller> _initialized = new HashSet<IInteractionSubcontroller>();
-        private IInteractionPlayerManager _interaction;
+        private IInteractionPlayerManager _playerInteraction;
         private IInteractionSubcontroller _current;
 
         public InteractionUIController(IObjectContainer p_container, UiElement[] p_panels, IInteractionSubcontroller[] p_subcontrollers) : base(p_container)
@@ -27,8 +27,8 @@ namespace ElleLia.VF.Interaction.Presentation
 
         public void InitializeElement()
         {
-            _interaction = Container.GetElement<IInteractionPlayerManager>(true);
-            _interaction.OnSelectionChanged += SelectionChangedHandler;
+            _playerInteraction = Container.GetElement<IInteractionPlayerManager>(true);
+            _playerInteraction.OnSelectionChanged += SelectionChangedHandler;
             foreach (IInteractionSubcontroller subcontroller in _subcontrollers)
             {
                 _panels[subcontroller.InteractionUIPanelIndex].gameObject.SetActive(false);
@@ -37,7 +37,7 @@ namespace ElleLia.VF.Interaction.Presentation
 
         public void DisposeElement()
         {
-            _interaction.OnSelectionChanged -= SelectionChangedHandler;
+            _playerInteraction.OnSelectionChanged -= SelectionChangedHandler;
         }
 
         private void SelectionChangedHandler()
@@ -48,7 +48,7 @@ namespace ElleLia.VF.Interaction.Presentation
                 _panels[_current.InteractionUIPanelIndex].gameObject.SetActive(false);
             }
 
-            IInteractableObjectManager interactable = _interaction.SelectedInteractable;
+            IInteractableObjectManager interactable = _playerInteraction.SelectedInteractable;
             _current = interactable == null ? null : Array.Find(_subcontrollers, x => x.InteractionDefinitionID == interactable.InteractionDefinition.ElementID.Value);
             if (_current == null)
             {
@@ -61,7 +61,7 @@ namespace ElleLia.VF.Interaction.Presentation
                 _current.Initialize(panel, Container.Scene);
             }
             panel.gameObject.SetActive(true);
-            _current.Setup(interactable, _interaction.CurrentHit);
+            _current.Setup(interactable, _playerInteraction.CurrentHit);
         }
     }
 

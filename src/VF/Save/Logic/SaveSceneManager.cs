@@ -65,13 +65,13 @@ namespace ElleLia.VF.Save.Logic
                 if (obj.SpawnID != null)
                 {
                     Transform transform = obj.Container.GameObject.transform;
-                    Vector3 p = transform.position;
-                    Quaternion r = transform.rotation;
+                    Vector3 position = transform.position;
+                    Quaternion rotation = transform.rotation;
                     file.Spawned.Add(new SpawnData
                     {
                         ID = obj.SpawnID,
                         Prefab = obj.Container.GameObject.name.Replace("(Clone)", string.Empty),
-                        Pose = new[] { p.x, p.y, p.z, r.x, r.y, r.z, r.w },
+                        Pose = new[] { position.x, position.y, position.z, rotation.x, rotation.y, rotation.z, rotation.w },
                     });
                 }
             }
@@ -93,8 +93,8 @@ namespace ElleLia.VF.Save.Logic
             foreach (SpawnData spawn in file.Spawned.Where(x => Objects.All(o => o.Key != x.ID)))
             {
                 GameObject prefab = _config.SpawnablePrefabs.First(x => x.name == spawn.Prefab);
-                float[] p = spawn.Pose;
-                GameObject instance = Container.InstantiatePrefab(prefab, new Vector3(p[0], p[1], p[2]), new Quaternion(p[3], p[4], p[5], p[6]), null);
+                float[] pose = spawn.Pose;
+                GameObject instance = Container.InstantiatePrefab(prefab, new Vector3(pose[0], pose[1], pose[2]), new Quaternion(pose[3], pose[4], pose[5], pose[6]), null);
                 instance.GetComponent<ObjectInstaller>().ObjectContainer.GetElement<SaveObjectManager>(true).SpawnID = spawn.ID;
             }
 
@@ -109,14 +109,14 @@ namespace ElleLia.VF.Save.Logic
             {
                 if (file.Registers.TryGetValue(obj.Key, out RegisterData data))
                 {
-                    obj.LoadSceneObjectHandler(Read(data));
+                    obj.LoadSceneObjectHandler(CreateController(data));
                 }
             }
             foreach (var register in _registers.ToArray())
             {
                 if (file.Registers.TryGetValue(register.Key, out RegisterData data))
                 {
-                    register.Load(Read(data));
+                    register.Load(CreateController(data));
                 }
             }
             RegisterController.RunReadyLoads(_pendingLoads);
@@ -125,11 +125,11 @@ namespace ElleLia.VF.Save.Logic
         private RegisterData Write(Action<ISaveRegisterController> p_save)
         {
             var data = new RegisterData();
-            p_save(Read(data));
+            p_save(CreateController(data));
             return data;
         }
 
-        private RegisterController Read(RegisterData p_data) => new RegisterController(p_data, _database, _pendingLoads);
+        private RegisterController CreateController(RegisterData p_data) => new RegisterController(p_data, _database, _pendingLoads);
 
         private class SaveFile
         {
