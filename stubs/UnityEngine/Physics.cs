@@ -207,8 +207,7 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName)
         {
-            int index = Array.IndexOf(_names, layerName);
-            return string.IsNullOrEmpty(layerName) ? -1 : index;
+            return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(_names, layerName);
         }
 
         public static int GetMask(params string[] layerNames)

@@ -70,15 +70,15 @@ namespace UnityEngine
 
         public Vector3 right => rotation * Vector3.right;
 
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (p == _parent || _destroyed)
+            if (parent == _parent || _destroyed)
             {
                 return;
             }
-            if (p is not null && p.IsChildOf(this))
+            if (parent is not null && parent.IsChildOf(this))
             {
-                Debug.LogError($"Can't parent '{name}' under its own descendant '{p.name}'.");
+                Debug.LogError($"Can't parent '{name}' under its own descendant '{parent.name}'.");
                 return;
             }
             Vector3 worldPosition = position;
@@ -86,13 +86,13 @@ namespace UnityEngine
             Vector3 worldScale = lossyScale;
             bool wasActive = _gameObject.activeInHierarchy;
             _parent?._children.Remove(this);
-            _parent = p;
-            p?._children.Add(this);
+            _parent = parent;
+            parent?._children.Add(this);
             if (worldPositionStays)
             {
                 position = worldPosition;
                 rotation = worldRotation;
-                Vector3 parentScale = p is null ? Vector3.one : p.lossyScale;
+                Vector3 parentScale = parent is null ? Vector3.one : parent.lossyScale;
                 _localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
             bool isActive = _gameObject.activeInHierarchy;
