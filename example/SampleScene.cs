@@ -363,8 +363,8 @@ namespace Example
         private GameObject ConstructionRoot(ConstructionBlueprintSO p_blueprint, Vector3 p_size)
         {
             GameObject root = new GameObject(p_blueprint.name);
-            GameObject visualizer = root.Child("Construction_Visualizer", Vector3.zero, 10);
-            GameObject trigger = Box(visualizer, "Trigger", new Vector3(0, p_size.y / 2, 0), p_size - new Vector3(0.1f, 0, 0.1f), 10);
+            GameObject visualizer = root.Child("Construction_Visualizer", Vector3.zero, LayerMask.NameToLayer("Visualizer"));
+            GameObject trigger = Box(visualizer, "Trigger", new Vector3(0, p_size.y / 2, 0), p_size - new Vector3(0.1f, 0, 0.1f), LayerMask.NameToLayer("Visualizer"));
             trigger.Add<ConstructionTriggers>();
             root.Child("Foundation").Add<FoundationReferences>("_size", new Vector2(p_size.x, p_size.z), "_sampleResolution", new Vector2Int(2, 2),
                 "_top", 0.5f, "_bottom", -0.5f);
@@ -381,7 +381,7 @@ namespace Example
         private GameObject InstantPrefab(ConstructionBlueprintSO p_blueprint, Vector3 p_size, bool p_snaps = false)
         {
             GameObject root = ConstructionRoot(p_blueprint, p_size);
-            GameObject built = Box(root, "Built", new Vector3(0, p_size.y / 2, 0), p_size, 8);
+            GameObject built = Box(root, "Built", new Vector3(0, p_size.y / 2, 0), p_size, LayerMask.NameToLayer("Construction"));
             ConstructionSnapGroup[] snapGroups = null;
             if (p_snaps)
             {

@@ -109,11 +109,11 @@ namespace Construction.Tests
             Run("equip hammer", "look 0 0 -3");
             ConstructionObjectManager house = PlaceHouse();
             ConstructionSite site = house.Container.GetElement<ConstructionSite>(true);
-            ConstructionStageElement[] stage = site.Stages[0].Elements.ToArray();
+            ConstructionStageElement[] elements = site.Stages[0].Elements.ToArray();
             IInventoryObjectManager inventory = Scene.Get<IInventoryObjectManager>();
-            stage[0].AddResource(inventory.GetStack(new UlongID(Scene.Wood.ElementID.Value)).Item, 3);
-            stage[0].AddResource(inventory.GetStack(new UlongID(Scene.Stone.ElementID.Value)).Item, 1);
-            stage[1].ConstructElement();
+            elements[0].AddResource(inventory.GetStack(new UlongID(Scene.Wood.ElementID.Value)).Item, 3);
+            elements[0].AddResource(inventory.GetStack(new UlongID(Scene.Stone.ElementID.Value)).Item, 1);
+            elements[1].ConstructElement();
             Assert.Equal(ConstructionState.Site, house.State);
 
             Run("hold ToggleConstructMode 0.6", "look 0 0 -3", "hold HoldInteract 1.2");
