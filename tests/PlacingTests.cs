@@ -108,13 +108,16 @@ namespace Construction.Tests
         [Fact]
         public void ChainPlacementStartsTheNextPreviewSnappedToTheEndOfTheLast()
         {
-            ConstructionObjectManager first = StartPlacing(Scene.Fence, "3 0 -2");
+            // Turned so that the heading is not a multiple of 90°: the fences stand at a slant.
+            Run("look -3 0 -10");
+            ConstructionObjectManager first = StartPlacing(Scene.Fence, "-3 0 -10");
             Place();
             ConstructionObjectManager next = Player.CurrentPlacingConstruction;
             Assert.Equal(ConstructionState.Built, first.State);
             Assert.NotSame(first, next);
 
-            Run("look 4.5 0 -2", "frames 2");
+            Vector3 aim = first.Transform.TransformPoint(new Vector3(1.5f, 0, 0));
+            Run(FormattableString.Invariant($"look {aim.x} 0 {aim.z}"), "frames 2");
             Vector3 offset = first.Transform.InverseTransformPoint(next.Transform.position);
             Assert.Equal(2f, offset.x, 2);
             Assert.Equal(0f, offset.z, 2);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): colliders, raycasts, trigger messages and layer masks; no dynamics.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -270,6 +271,54 @@ namespace UnityEngine
             Vector3 local = transform.InverseTransformPoint(position);
             Vector3 h = size * 0.5f;
             return transform.TransformPoint(Vector3.Min(Vector3.Max(local, center - h), center + h));
+        }
+
+        // Two boxes touch unless an axis separates them: the separating-axis test of two oriented boxes. Cross axes
+        // of edges parallel within rounding are left out, as the face axes test them, and a contact of less than
+        // 0.1 mm, within float rounding, counts as apart, so that boxes apart at one heading stay apart turned alike.
+        internal override bool Overlaps(Collider other)
+        {
+            if (other is not BoxCollider box)
+            {
+                return base.Overlaps(other);
+            }
+            Vector3[] a = HalfAxes();
+            Vector3[] b = box.HalfAxes();
+            Vector3 between = box.transform.TransformPoint(box.center) - transform.TransformPoint(center);
+            List<Vector3> axes = a.Concat(b).ToList();
+            foreach (Vector3 u in a)
+            {
+                foreach (Vector3 v in b)
+                {
+                    Vector3 cross = Vector3.Cross(u, v);
+                    if (cross.sqrMagnitude > 1e-6f * u.sqrMagnitude * v.sqrMagnitude)
+                    {
+                        axes.Add(cross);
+                    }
+                }
+            }
+            foreach (Vector3 axis in axes.Where(x => x.sqrMagnitude > 0f).Select(x => x / x.magnitude))
+            {
+                float reach = a.Concat(b).Sum(x => MathF.Abs(Vector3.Dot(x, axis)));
+                if (MathF.Abs(Vector3.Dot(between, axis)) > reach - 1e-4f)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        // The box's three half edges in world space, from its center to the middle of a face.
+        private Vector3[] HalfAxes()
+        {
+            Vector3 middle = transform.TransformPoint(center);
+            Vector3 h = size * 0.5f;
+            return new[]
+            {
+                transform.TransformPoint(center + new Vector3(h.x, 0f, 0f)) - middle,
+                transform.TransformPoint(center + new Vector3(0f, h.y, 0f)) - middle,
+                transform.TransformPoint(center + new Vector3(0f, 0f, h.z)) - middle
+            };
         }
 
         // The ray is taken into the box's space, where the box is axis-aligned; distances stay world distances.
